@@ -1,7 +1,6 @@
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UIElements;
-using static EnemyManager;
 
 public class Cell : MonoBehaviour
 {

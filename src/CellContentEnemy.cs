@@ -234,7 +234,7 @@ public class CellContentEnemy : MonoBehaviour {
 			}
             bool uselessArmorIsActive = false;
             for (int j = 0; j < cellsManager.allCells.Length; j++){
-                if(cellsManager.allCells[j].isOpen && cellsManager.allCells[j].cellContentType == Cell.contentType.AreaEffect && cellsManager.allCells[j].cellContentAreaEffect.GetComponent<CellContentAreaEffect>().areaType == CellContentAreaEffect.Type.Negative && cellsManager.allCells[j].cellContentAreaEffect.GetComponent<CellContentAreaEffect>().areaSubtype == CellContentAreaEffect.Subtype.UselessArmor){
+                if(cellsManager.allCells[j].isOpen && cellsManager.allCells[j].cellContentType == Cell.contentType.AreaEffect && cellsManager.allCells[j].cellContentAreaEffect.GetComponent<CellContentAreaEffect>().areaType == CellContentAreaEffect.Type.Debuff && cellsManager.allCells[j].cellContentAreaEffect.GetComponent<CellContentAreaEffect>().areaSubtype == CellContentAreaEffect.Subtype.UselessArmor){
                     uselessArmorIsActive = true;
                 }
             }
@@ -586,7 +586,7 @@ public class CellContentEnemy : MonoBehaviour {
 			int summaryValue = 0;
 			// If several undead area effects are open, the last one found sets the value.
 			for (int i = 0; i < cellsManager.allCells.Length; i++){
-				if(cellsManager.allCells[i].isOpen && cellsManager.allCells[i].cellContentType == Cell.contentType.AreaEffect && cellsManager.allCells[i].cellContentAreaEffect.GetComponent<CellContentAreaEffect>().areaType == CellContentAreaEffect.Type.Negative && cellsManager.allCells[i].cellContentAreaEffect.GetComponent<CellContentAreaEffect>().areaSubtype == CellContentAreaEffect.Subtype.Undead){
+				if(cellsManager.allCells[i].isOpen && cellsManager.allCells[i].cellContentType == Cell.contentType.AreaEffect && cellsManager.allCells[i].cellContentAreaEffect.GetComponent<CellContentAreaEffect>().areaType == CellContentAreaEffect.Type.Debuff && cellsManager.allCells[i].cellContentAreaEffect.GetComponent<CellContentAreaEffect>().areaSubtype == CellContentAreaEffect.Subtype.Undead){
 					summaryAbilityIsActive = true;
 					summaryValue = cellsManager.allCells[i].cellContentAreaEffect.GetComponent<CellContentAreaEffect>().effectValue;
 				}
@@ -618,7 +618,7 @@ public class CellContentEnemy : MonoBehaviour {
                 cellsManager.BlockBlockedCells();
                 bool breakExpLootIsActive = false;
                 for (int i = 0; i < cellsManager.allCells.Length; i++){
-                    if(cellsManager.allCells[i].isOpen && cellsManager.allCells[i].cellContentType == Cell.contentType.AreaEffect && cellsManager.allCells[i].cellContentAreaEffect.GetComponent<CellContentAreaEffect>().areaType == CellContentAreaEffect.Type.Negative && cellsManager.allCells[i].cellContentAreaEffect.GetComponent<CellContentAreaEffect>().areaSubtype == CellContentAreaEffect.Subtype.Experience){
+                    if(cellsManager.allCells[i].isOpen && cellsManager.allCells[i].cellContentType == Cell.contentType.AreaEffect && cellsManager.allCells[i].cellContentAreaEffect.GetComponent<CellContentAreaEffect>().areaType == CellContentAreaEffect.Type.Debuff && cellsManager.allCells[i].cellContentAreaEffect.GetComponent<CellContentAreaEffect>().areaSubtype == CellContentAreaEffect.Subtype.Experience){
                         breakExpLootIsActive = true;
                     }
                 }

@@ -48,7 +48,7 @@ public class CellContentMana : MonoBehaviour
             {
                 if (cellsManager.allCells[i].isOpen == true && cellsManager.allCells[i].cellContentType == Cell.contentType.AreaEffect)
                 {
-                    if (cellsManager.allCells[i].cellContentAreaEffect.GetComponent<CellContentAreaEffect>().areaType == CellContentAreaEffect.Type.Facility &&
+                    if (cellsManager.allCells[i].cellContentAreaEffect.GetComponent<CellContentAreaEffect>().areaType == CellContentAreaEffect.Type.Debuff &&
                         cellsManager.allCells[i].cellContentAreaEffect.GetComponent<CellContentAreaEffect>().areaSubtype == CellContentAreaEffect.Subtype.SpoiledMana)
                     {
                         cellsManager.DecrementPlayerHP(manaAmount);

@@ -135,9 +135,9 @@ public class CellContentSkillPopup : MonoBehaviour
 
         // Subtypes not listed under a type leave the main text and icon from the previously primed
         // skill unchanged.
-        if (skillReference.skillType == InventoryItemSkillScriptableObject.Type.Attack)
+        if (skillReference.skillType == InventoryItemSkillScriptableObject.Type.Target)
         {
-            if (skillReference.skillSubtype == InventoryItemSkillScriptableObject.Subtype.Normal ||
+            if (skillReference.skillSubtype == InventoryItemSkillScriptableObject.Subtype.Damage ||
                 skillReference.skillSubtype == InventoryItemSkillScriptableObject.Subtype.Health)
             {
                 // Spellpower is a percentage: 20 damage at spellpower 150 shows 30; the cast to
@@ -176,7 +176,7 @@ public class CellContentSkillPopup : MonoBehaviour
 
         if (skillReference.skillType == InventoryItemSkillScriptableObject.Type.AOE)
         {
-            if (skillReference.skillSubtype == InventoryItemSkillScriptableObject.Subtype.Normal || 
+            if (skillReference.skillSubtype == InventoryItemSkillScriptableObject.Subtype.Damage || 
                 skillReference.skillSubtype == InventoryItemSkillScriptableObject.Subtype.Random)
             {
                 textPickedSkillMain.text = ((int)(skillReference.skillDamage * cellsManager.playerSpellpower / 100.0f)).ToString();

@@ -148,7 +148,7 @@ public class CellContentTrap : MonoBehaviour
         {
             // One open Disabling/Traps area effect anywhere on the board blocks every disarm.
             // Further matches change nothing.
-            if ((cellsManager.allCells[i].isOpen) && (cellsManager.allCells[i].cellContentType == Cell.contentType.AreaEffect) && (cellsManager.allCells[i].cellContentAreaEffect.GetComponent<CellContentAreaEffect>().areaType == CellContentAreaEffect.Type.Disabling) && (cellsManager.allCells[i].cellContentAreaEffect.GetComponent<CellContentAreaEffect>().areaSubtype == CellContentAreaEffect.Subtype.Traps))
+            if ((cellsManager.allCells[i].isOpen) && (cellsManager.allCells[i].cellContentType == Cell.contentType.AreaEffect) && (cellsManager.allCells[i].cellContentAreaEffect.GetComponent<CellContentAreaEffect>().areaType == CellContentAreaEffect.Type.Debuff) && (cellsManager.allCells[i].cellContentAreaEffect.GetComponent<CellContentAreaEffect>().areaSubtype == CellContentAreaEffect.Subtype.Traps))
 
             {
                 doYouHaveAnTrapArea = true;

@@ -31,6 +31,7 @@ public class InventoryItemDisplayButton : MonoBehaviour
     /// </summary>
     public void GetItemId()
     {
+        inventoryItemDisplay.FindItemId();
         itemId = inventoryItemDisplay.itemId;
     }
 

@@ -72,10 +72,10 @@ public class InventoryItemEnchantPopup : MonoBehaviour
             generatedSkillSprites[i].sprite = generatedSpells[i].skillSprite;
 
             // Damage.
-            if (generatedSpells[i].skillType == InventoryItemSkillScriptableObject.Type.Attack)
+            if (generatedSpells[i].skillType == InventoryItemSkillScriptableObject.Type.Target)
             {
                 // Attack/Health
-                if (generatedSpells[i].skillSubtype == InventoryItemSkillScriptableObject.Subtype.Attack || generatedSpells[i].skillSubtype == InventoryItemSkillScriptableObject.Subtype.Health)
+                if (generatedSpells[i].skillSubtype == InventoryItemSkillScriptableObject.Subtype.Damage || generatedSpells[i].skillSubtype == InventoryItemSkillScriptableObject.Subtype.Health)
                 {
                     // Power scaled by spellpower as a percentage, truncated toward zero: 25 damage
                     // at 140 spellpower shows 35.
@@ -116,7 +116,7 @@ public class InventoryItemEnchantPopup : MonoBehaviour
             if (generatedSpells[i].skillType == InventoryItemSkillScriptableObject.Type.AOE)
             {
                 // Attack/Random
-                if (generatedSpells[i].skillSubtype == InventoryItemSkillScriptableObject.Subtype.Attack || generatedSpells[i].skillSubtype == InventoryItemSkillScriptableObject.Subtype.Random)
+                if (generatedSpells[i].skillSubtype == InventoryItemSkillScriptableObject.Subtype.Damage || generatedSpells[i].skillSubtype == InventoryItemSkillScriptableObject.Subtype.Random)
                 {
                     textGeneratedSkillsMain[i].text = (((int)((generatedSpells[i].skillDamage) * gameManager.playerSpellpower / 100))).ToString();
                     generatedSkillsIconMain[i].sprite = sourceAttackIcon;

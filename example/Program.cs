@@ -1,0 +1,148 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using TMPro;
+using UnityEngine;
+
+// Starts the game as the engine does (the scene, every Awake, then frames) and reads the player's
+// actions as typed lines. After each action it prints the texts that changed on screen.
+public static class Program
+{
+	const string Help = "click NAME | hold NAME [SECONDS] | hover NAME | unhover | drag DX DY | wait SECONDS | show [NAME] | objects [NAME] | help | quit\n" +
+		"NAME is an object's name or the end of its path, e.g. \"Cell 3/Enemy\".";
+
+	public static void Main()
+	{
+		Scene.Build();
+		Engine.Frame();
+		Console.WriteLine("Saves in " + Application.persistentDataPath + ". Type help for the commands.");
+		Dictionary<string, string> seen = Texts(null);
+		Print(seen, null);
+		string line;
+		while ((line = Console.ReadLine()) != null)
+		{
+			string[] words = Split(line);
+			if (words.Length == 0) continue;
+			if (words[0] == "quit" || Application.quitRequested) break;
+			try
+			{
+				Run(words);
+			}
+			catch (Exception e)
+			{
+				Console.WriteLine("error: " + e.Message);
+			}
+			Dictionary<string, string> now = Texts(null);
+			Print(now, seen);
+			seen = now;
+			if (Application.quitRequested) break;
+		}
+	}
+
+	static void Run(string[] words)
+	{
+		string name = words.Length > 1 ? words[1] : null;
+		switch (words[0])
+		{
+			case "click":
+				Report(Find(name), go => Engine.Click(go));
+				break;
+			case "hold":
+				float seconds = words.Length > 2 ? float.Parse(words[2], CultureInfo.InvariantCulture) : 0.5f;
+				Report(Find(name), go => Engine.Hold(go, seconds));
+				break;
+			case "hover":
+				GameObject target = Find(name);
+				if (target == null) Console.WriteLine("no such object: " + name);
+				else Engine.Hover(target);
+				break;
+			case "unhover":
+				Engine.Unhover();
+				break;
+			case "drag":
+				Vector2 from = new Vector2(Screen.width / 2f, Screen.height / 2f);
+				Engine.Drag(from, from + new Vector2(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture)), 10);
+				break;
+			case "wait":
+				Engine.Wait(float.Parse(name, CultureInfo.InvariantCulture));
+				break;
+			case "show":
+				Print(Texts(name == null ? null : Find(name)), null);
+				break;
+			case "objects":
+				foreach (GameObject go in Engine.Objects())
+				{
+					bool clickable = go.GetComponent<Collider2D>() != null || go.GetComponent<UnityEngine.UI.Button>() != null;
+					if (clickable && go.activeInHierarchy && (name == null || Engine.PathOf(go).Contains(name))) Console.WriteLine("  " + Engine.PathOf(go));
+				}
+				break;
+			case "help":
+				Console.WriteLine(Help);
+				break;
+			default:
+				Console.WriteLine("unknown command: " + words[0] + " (type help)");
+				break;
+		}
+	}
+
+	static void Report(GameObject go, Func<GameObject, bool> act)
+	{
+		if (go == null)
+		{
+			Console.WriteLine("no such object");
+			return;
+		}
+		if (!act(go)) Console.WriteLine("nothing there answers a click: " + Engine.PathOf(go));
+	}
+
+	// By path end: an active object first, else any.
+	static GameObject Find(string name)
+	{
+		if (name == null) return null;
+		GameObject inactive = null;
+		foreach (GameObject go in Engine.Objects())
+		{
+			string path = Engine.PathOf(go);
+			if (path == name || path.EndsWith("/" + name))
+			{
+				if (go.activeInHierarchy) return go;
+				if (inactive == null) inactive = go;
+			}
+		}
+		return inactive;
+	}
+
+	// The texts on screen: every enabled text on an active object, by its path.
+	static Dictionary<string, string> Texts(GameObject under)
+	{
+		Dictionary<string, string> texts = new Dictionary<string, string>();
+		foreach (GameObject go in Engine.Objects())
+		{
+			if (!go.activeInHierarchy || (under != null && !go.transform.IsChildOf(under.transform))) continue;
+			TMP_Text text = go.GetComponent<TMP_Text>();
+			if (text != null && text.enabled && !string.IsNullOrEmpty(text.text)) texts[Engine.PathOf(go)] = text.text;
+		}
+		return texts;
+	}
+
+	static void Print(Dictionary<string, string> now, Dictionary<string, string> before)
+	{
+		foreach (KeyValuePair<string, string> pair in now)
+		{
+			if (before != null && before.TryGetValue(pair.Key, out string old) && old == pair.Value) continue;
+			Console.WriteLine(pair.Key + ": " + pair.Value.Replace("\n", " / "));
+		}
+	}
+
+	static string[] Split(string line)
+	{
+		List<string> words = new List<string>();
+		string[] parts = line.Trim().Split('"');
+		for (int i = 0; i < parts.Length; i++)
+		{
+			if (i % 2 == 1) words.Add(parts[i]);
+			else words.AddRange(parts[i].Split(' ', StringSplitOptions.RemoveEmptyEntries));
+		}
+		return words.ToArray();
+	}
+}

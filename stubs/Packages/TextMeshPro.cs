@@ -1,0 +1,16 @@
+// Stand-in for the TextMesh Pro package: a text component that keeps its text, colour and
+// enabled state.
+using UnityEngine;
+
+namespace TMPro
+{
+	public class TMP_Text : UnityEngine.UI.Graphic
+	{
+		public string text = "";
+		public float fontSize = 36f;
+	}
+
+	public class TextMeshProUGUI : TMP_Text { }
+
+	public class TextMeshPro : TMP_Text { }
+}

@@ -1,0 +1,359 @@
+// Stand-in for the game engine's object model (UnityEngine.Object, GameObject, Component,
+// Transform, Behaviour, MonoBehaviour, ScriptableObject): written from the game's callers, it keeps
+// the hierarchy, the components and their messages, and nothing of rendering.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public class Object
+	{
+		static int nextId = 1;
+		readonly int id = nextId++;
+		internal bool destroyed;
+		string objectName = "";
+		public virtual string name { get { return objectName; } set { objectName = value; } }
+
+		public int GetInstanceID() { return id; }
+		public override string ToString() { return name + " (" + GetType().Name + ")"; }
+		public override bool Equals(object other) { return ReferenceEquals(this, other); }
+		public override int GetHashCode() { return id; }
+
+		static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
+		public static bool operator ==(Object a, Object b)
+		{
+			if (IsNull(a) || IsNull(b))
+			{
+				return IsNull(a) && IsNull(b);
+			}
+			return ReferenceEquals(a, b);
+		}
+		public static bool operator !=(Object a, Object b) { return !(a == b); }
+		public static implicit operator bool(Object o) { return !IsNull(o); }
+
+		public static void Destroy(Object obj) { Engine.Destroy(obj); }
+		public static void Destroy(Object obj, float delay) { Engine.Destroy(obj); }
+		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
+		public static void DontDestroyOnLoad(Object obj) { }
+
+		public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null); }
+		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Engine.Clone(original, parent); }
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
+		{
+			T copy = (T)Engine.Clone(original, null);
+			Engine.TransformOf(copy).position = position;
+			return copy;
+		}
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
+		{
+			T copy = (T)Engine.Clone(original, parent);
+			Engine.TransformOf(copy).position = position;
+			return copy;
+		}
+
+		public static T FindObjectOfType<T>() where T : Object
+		{
+			foreach (GameObject go in Engine.AllObjects())
+			{
+				if (go.activeInHierarchy)
+				{
+					T c = go.GetComponent<T>();
+					if (c != null) return c;
+				}
+			}
+			return null;
+		}
+	}
+
+	public sealed class GameObject : Object
+	{
+		internal readonly List<Component> components = new List<Component>();
+		internal bool activeSelfValue = true;
+		public string tag = "Untagged";
+		public int layer;
+
+		public GameObject() : this("New Game Object") { }
+		public GameObject(string name)
+		{
+			this.name = name;
+			Transform t = new Transform();
+			t.gameObjectValue = this;
+			components.Add(t);
+			Engine.Register(this);
+		}
+
+		public GameObject(string name, params Type[] components) : this(name)
+		{
+			foreach (Type type in components) AddComponent(type);
+		}
+
+		public Transform transform { get { return (Transform)components[0]; } }
+		public GameObject gameObject { get { return this; } }
+		public bool activeSelf { get { return activeSelfValue; } }
+		public bool activeInHierarchy
+		{
+			get
+			{
+				if (destroyed || !activeSelfValue) return false;
+				Transform p = transform.parent;
+				return p == null || p.gameObject.activeInHierarchy;
+			}
+		}
+		public bool isStatic { get; set; }
+
+		public void SetActive(bool value)
+		{
+			if (value == activeSelfValue) return;
+			bool was = activeInHierarchy;
+			activeSelfValue = value;
+			bool now = activeInHierarchy;
+			if (!was && now) Engine.Activated(this);
+			if (was && !now) Engine.Deactivated(this);
+		}
+
+		public bool CompareTag(string t) { return tag == t; }
+
+		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+		public Component AddComponent(Type type)
+		{
+			Component c = (Component)Activator.CreateInstance(type, true);
+			Attach(c);
+			Engine.Added(c);
+			return c;
+		}
+		internal void Attach(Component c)
+		{
+			c.gameObjectValue = this;
+			components.Add(c);
+		}
+
+		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
+		public Component GetComponent(Type type)
+		{
+			foreach (Component c in components)
+			{
+				if (!c.destroyed && type.IsInstanceOfType(c)) return c;
+			}
+			return null;
+		}
+		public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
+		public T[] GetComponents<T>()
+		{
+			List<T> list = new List<T>();
+			foreach (Component c in components)
+			{
+				if (!c.destroyed && c is T t) list.Add(t);
+			}
+			return list.ToArray();
+		}
+		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
+		public T GetComponentInChildren<T>(bool includeInactive)
+		{
+			if (!includeInactive && !activeInHierarchy) return default(T);
+			T c = GetComponent<T>();
+			if (c != null) return c;
+			foreach (Transform child in transform.children)
+			{
+				T found = child.gameObject.GetComponentInChildren<T>(includeInactive);
+				if (found != null) return found;
+			}
+			return default(T);
+		}
+		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive)
+		{
+			List<T> list = new List<T>();
+			Collect(this, includeInactive, list);
+			return list.ToArray();
+		}
+		static void Collect<T>(GameObject go, bool includeInactive, List<T> list)
+		{
+			if (!includeInactive && !go.activeInHierarchy) return;
+			list.AddRange(go.GetComponents<T>());
+			foreach (Transform child in go.transform.children) Collect(child.gameObject, includeInactive, list);
+		}
+		public T GetComponentInParent<T>()
+		{
+			for (Transform t = transform; t != null; t = t.parent)
+			{
+				T c = t.gameObject.GetComponent<T>();
+				if (c != null) return c;
+			}
+			return default(T);
+		}
+
+		// Only active objects are found, as in the engine.
+		public static GameObject Find(string name)
+		{
+			foreach (GameObject go in Engine.AllObjects())
+			{
+				if (go.name == name && go.activeInHierarchy) return go;
+			}
+			return null;
+		}
+		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
+		public static GameObject FindGameObjectWithTag(string tag)
+		{
+			foreach (GameObject go in Engine.AllObjects())
+			{
+				if (go.tag == tag && go.activeInHierarchy) return go;
+			}
+			return null;
+		}
+		public static GameObject[] FindGameObjectsWithTag(string tag)
+		{
+			List<GameObject> list = new List<GameObject>();
+			foreach (GameObject go in Engine.AllObjects())
+			{
+				if (go.tag == tag && go.activeInHierarchy) list.Add(go);
+			}
+			return list.ToArray();
+		}
+
+		public void SendMessage(string method) { Engine.Send(this, method); }
+	}
+
+	public class Component : Object
+	{
+		internal GameObject gameObjectValue;
+		public GameObject gameObject { get { return gameObjectValue; } }
+		// A component is named by its object.
+		public override string name { get { return gameObjectValue.name; } set { gameObjectValue.name = value; } }
+		public Transform transform { get { return gameObjectValue.transform; } }
+		public string tag { get { return gameObjectValue.tag; } set { gameObjectValue.tag = value; } }
+		public bool CompareTag(string t) { return gameObjectValue.tag == t; }
+		public T GetComponent<T>() { return gameObjectValue.GetComponent<T>(); }
+		public Component GetComponent(Type type) { return gameObjectValue.GetComponent(type); }
+		public bool TryGetComponent<T>(out T component) { return gameObjectValue.TryGetComponent(out component); }
+		public T[] GetComponents<T>() { return gameObjectValue.GetComponents<T>(); }
+		public T GetComponentInChildren<T>() { return gameObjectValue.GetComponentInChildren<T>(); }
+		public T GetComponentInChildren<T>(bool includeInactive) { return gameObjectValue.GetComponentInChildren<T>(includeInactive); }
+		public T[] GetComponentsInChildren<T>() { return gameObjectValue.GetComponentsInChildren<T>(); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObjectValue.GetComponentsInChildren<T>(includeInactive); }
+		public T GetComponentInParent<T>() { return gameObjectValue.GetComponentInParent<T>(); }
+		public void SendMessage(string method) { Engine.Send(gameObjectValue, method); }
+	}
+
+	public class Transform : Component, IEnumerable
+	{
+		internal Transform parentValue;
+		internal readonly List<Transform> children = new List<Transform>();
+		public Vector3 localPosition;
+		public Vector3 localScale = Vector3.one;
+		public Quaternion localRotation = Quaternion.identity;
+
+		public Transform parent { get { return parentValue; } set { SetParent(value); } }
+		public int childCount { get { return children.Count; } }
+		public Transform GetChild(int index) { return children[index]; }
+		public Transform root { get { Transform t = this; while (t.parentValue != null) t = t.parentValue; return t; } }
+		public int GetSiblingIndex() { return parentValue == null ? 0 : parentValue.children.IndexOf(this); }
+		public void SetAsLastSibling() { if (parentValue != null) { parentValue.children.Remove(this); parentValue.children.Add(this); } }
+		public void SetAsFirstSibling() { if (parentValue != null) { parentValue.children.Remove(this); parentValue.children.Insert(0, this); } }
+
+		// Positions add up along the hierarchy; rotation and scale are kept but not applied.
+		public Vector3 position
+		{
+			get { return parentValue == null ? localPosition : parentValue.position + localPosition; }
+			set { localPosition = parentValue == null ? value : value - parentValue.position; }
+		}
+		public Quaternion rotation { get { return localRotation; } set { localRotation = value; } }
+		public Vector3 eulerAngles { get; set; }
+		public Vector3 localEulerAngles { get; set; }
+		public Vector3 lossyScale { get { return localScale; } }
+
+		public void SetParent(Transform newParent) { SetParent(newParent, true); }
+		public void SetParent(Transform newParent, bool worldPositionStays)
+		{
+			Vector3 world = position;
+			bool was = gameObject.activeInHierarchy;
+			if (parentValue != null) parentValue.children.Remove(this);
+			parentValue = newParent;
+			if (newParent != null) newParent.children.Add(this);
+			if (worldPositionStays) position = world;
+			bool now = gameObject.activeInHierarchy;
+			if (!was && now) Engine.Activated(gameObject);
+			if (was && !now) Engine.Deactivated(gameObject);
+		}
+		public void Translate(Vector3 delta) { localPosition = localPosition + delta; }
+		public void Rotate(Vector3 euler) { eulerAngles = eulerAngles + euler; }
+		public Transform Find(string childName)
+		{
+			foreach (Transform child in children)
+			{
+				if (child.gameObject.name == childName) return child;
+			}
+			return null;
+		}
+		public bool IsChildOf(Transform other)
+		{
+			for (Transform t = this; t != null; t = t.parentValue)
+			{
+				if (t == other) return true;
+			}
+			return false;
+		}
+		public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
+	}
+
+	public class Behaviour : Component
+	{
+		bool enabledValue = true;
+		public bool enabled
+		{
+			get { return enabledValue; }
+			set
+			{
+				if (enabledValue == value) return;
+				enabledValue = value;
+				Engine.EnabledChanged(this);
+			}
+		}
+		internal void SetEnabledSilently(bool value) { enabledValue = value; }
+		public bool isActiveAndEnabled { get { return enabledValue && gameObject != null && gameObject.activeInHierarchy; } }
+	}
+
+	public class MonoBehaviour : Behaviour
+	{
+		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
+		public void StopCoroutine(Coroutine routine) { Engine.StopCoroutine(routine); }
+		public void StopAllCoroutines() { Engine.StopCoroutines(this); }
+		public void Invoke(string method, float delay) { Engine.StartCoroutine(this, Engine.InvokeLater(this, method, delay)); }
+		public static void print(object message) { Debug.Log(message); }
+	}
+
+	public class ScriptableObject : Object
+	{
+		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
+		public static ScriptableObject CreateInstance(Type type)
+		{
+			ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
+			so.name = "";
+			return so;
+		}
+	}
+
+	public sealed class Coroutine
+	{
+		internal MonoBehaviour owner;
+		internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
+		internal float waitUntil;
+		internal bool done;
+	}
+
+	public class YieldInstruction { }
+	public class WaitForSeconds : YieldInstruction
+	{
+		internal float seconds;
+		public WaitForSeconds(float seconds) { this.seconds = seconds; }
+	}
+	public class WaitForEndOfFrame : YieldInstruction { }
+	public class CustomYieldInstruction : IEnumerator
+	{
+		public virtual bool keepWaiting { get { return false; } }
+		public object Current { get { return null; } }
+		public bool MoveNext() { return keepWaiting; }
+		public void Reset() { }
+	}
+}
