@@ -317,7 +317,8 @@ public static class MenuScene
 
 			BuildCamera();
 
-			uiCore = Child(menu, "UICore");
+			// The top bar stays on screen in adventures too (gold and experience change there).
+			uiCore = Child(ctx.root.transform, "UICore");
 			uiChests = Child(menu, "UIChests");
 			uiBottomBar = Child(menu, "UIBottomBar");
 
@@ -1017,7 +1018,7 @@ public static class MenuScene
 			tasksPage.GetComponent<Button>().onClick.AddListener(scrollToReady.ScrollToNextReadyTask);
 
 			// The briefing scroll on the map is the first task, highlighted until it is read.
-			GameObject briefing = NewClickable(uiCore.transform, "Briefing Scroll");
+			GameObject briefing = NewClickable(menu, "Briefing Scroll");
 			HoverCursor(briefing, "hand", ctx.cursorManager);
 			CompleteTutorialTask read = briefing.AddComponent<CompleteTutorialTask>();
 			read.tasksManager = tasks;
@@ -1059,7 +1060,7 @@ public static class MenuScene
 			journal.mapNotifies = new GameObject[5];
 			journal.allAdventureStarters = new AdventureStarter[5];
 
-			Transform map = Child(uiCore.transform, "Map").transform;
+			Transform map = Child(menu, "Map").transform;
 			for (int i = 0; i < 5; i++)
 			{
 				AdventureStarter starter = NewAdventureStarter(page, map, i);

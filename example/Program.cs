@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Text.RegularExpressions;
 using TMPro;
 using UnityEngine;
 
@@ -72,8 +73,10 @@ public static class Program
 			case "objects":
 				foreach (GameObject go in Engine.Objects())
 				{
-					bool clickable = go.GetComponent<Collider2D>() != null || go.GetComponent<UnityEngine.UI.Button>() != null;
-					if (clickable && go.activeInHierarchy && (name == null || Engine.PathOf(go).Contains(name))) Console.WriteLine("  " + Engine.PathOf(go));
+					Collider2D collider = go.GetComponent<Collider2D>();
+					UnityEngine.UI.Button button = go.GetComponent<UnityEngine.UI.Button>();
+					bool clickable = (collider != null && collider.enabled) || (button != null && button.interactable);
+					if (clickable && go.activeInHierarchy && (name == null || Engine.PathOf(go).Contains(name))) Console.WriteLine("  " + Engine.PathOf(go) + (Dark(go) ? " (dark)" : ""));
 				}
 				break;
 			case "help":
@@ -93,6 +96,18 @@ public static class Program
 			return;
 		}
 		if (!act(go)) Console.WriteLine("nothing there answers a click: " + Engine.PathOf(go));
+	}
+
+	// A dimmed sprite right on the object or one of its children, as a dark cell's top: on a
+	// screen it would look unlit.
+	static bool Dark(GameObject go)
+	{
+		foreach (Transform child in go.transform)
+		{
+			SpriteRenderer sprite = child.GetComponent<SpriteRenderer>();
+			if (child.gameObject.activeSelf && sprite != null && sprite.enabled && sprite.color.r < 0.5f) return true;
+		}
+		return false;
 	}
 
 	// By path end: an active object first, else any.
@@ -119,6 +134,9 @@ public static class Program
 		foreach (GameObject go in Engine.Objects())
 		{
 			if (!go.activeInHierarchy || (under != null && !go.transform.IsChildOf(under.transform))) continue;
+			// The cards of a closed cell lie under its top: not on screen yet.
+			Cell cell = go.GetComponentInParent<Cell>();
+			if (cell != null && !cell.isOpen) continue;
 			TMP_Text text = go.GetComponent<TMP_Text>();
 			if (text != null && text.enabled && !string.IsNullOrEmpty(text.text)) texts[Engine.PathOf(go)] = text.text;
 		}
@@ -130,7 +148,8 @@ public static class Program
 		foreach (KeyValuePair<string, string> pair in now)
 		{
 			if (before != null && before.TryGetValue(pair.Key, out string old) && old == pair.Value) continue;
-			Console.WriteLine(pair.Key + ": " + pair.Value.Replace("\n", " / "));
+			// Rich-text tags are styling for a renderer; the terminal shows the words.
+			Console.WriteLine(pair.Key + ": " + Regex.Replace(pair.Value, "<[^>]*>", "").Replace("\n", " / "));
 		}
 	}
 
