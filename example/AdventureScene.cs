@@ -293,6 +293,8 @@ public static class AdventureScene
 
 			Button take = NewButton(t, "Button Take", "run_button_take", skillPopup.Approve);
 			take.onClick.AddListener(skillPopup.ClosePopup);
+			// The slot that took the spell loses its curtain.
+			take.onClick.AddListener(cm.UpdateCurtains);
 			NewButton(t, "Button Cancel", "run_button_cancel", skillPopup.ClosePopup);
 			skillPopup.tooltip = Child(t, "Tooltip");
 			NewLabel(skillPopup.tooltip.transform, "Text", "run_skill_tooltip");

@@ -33,4 +33,33 @@ public abstract class SceneTest : IDisposable
 		Engine.Reset();
 		Directory.Delete(saveFolder, true);
 	}
+
+	// An object by the end of its path ("Task 0/Button Claim"), an active one first, as the
+	// example's Program finds what the player names.
+	protected static GameObject Find(string name)
+	{
+		GameObject inactive = null;
+		foreach (GameObject go in Engine.Objects())
+		{
+			string path = Engine.PathOf(go);
+			if (path == name || path.EndsWith("/" + name))
+			{
+				if (go.activeInHierarchy) return go;
+				if (inactive == null) inactive = go;
+			}
+		}
+		Assert.True(inactive != null, "no object " + name);
+		return inactive;
+	}
+
+	// A click as the player makes it; false when nothing there answered (hidden, disabled).
+	protected static bool Click(string name)
+	{
+		return Engine.Click(Find(name));
+	}
+
+	protected static string Text(string name)
+	{
+		return Find(name).GetComponent<TMPro.TMP_Text>().text;
+	}
 }
