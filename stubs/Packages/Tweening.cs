@@ -4,28 +4,14 @@ using UnityEngine;
 
 namespace DG.Tweening
 {
-	public class Tween
-	{
-		public Tween SetDelay(float delay) { return this; }
-		public Tween SetEase(Ease ease) { return this; }
-		public Tween OnComplete(System.Action action)
-		{
-			action();
-			return this;
-		}
-		public void Kill() { }
-	}
+	public class Tween { }
 
 	public class Tweener : Tween { }
 
 	public class Sequence : Tween
 	{
 		public Sequence Append(Tween tween) { return this; }
-		public Sequence AppendInterval(float interval) { return this; }
-		public Sequence Join(Tween tween) { return this; }
 	}
-
-	public enum Ease { Linear, OutQuad, InQuad, InOutQuad }
 
 	public static class DOTween
 	{
@@ -37,11 +23,6 @@ namespace DG.Tweening
 		public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
 		{
 			target.localPosition = endValue;
-			return new Tweener();
-		}
-		public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
-		{
-			target.position = endValue;
 			return new Tweener();
 		}
 		public static Tweener DOShakePosition(this Transform target, float duration, float strength, int vibrato = 10, float randomness = 90f, bool snapping = false, bool fadeOut = true) { return new Tweener(); }

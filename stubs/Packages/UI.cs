@@ -9,8 +9,6 @@ namespace UnityEngine.Events
 	{
 		internal readonly List<Action> calls = new List<Action>();
 		public void AddListener(Action call) { calls.Add(call); }
-		public void RemoveListener(Action call) { calls.Remove(call); }
-		public void RemoveAllListeners() { calls.Clear(); }
 		public void Invoke()
 		{
 			foreach (Action call in calls.ToArray()) call();
@@ -21,7 +19,6 @@ namespace UnityEngine.Events
 	{
 		readonly List<Action<T>> calls = new List<Action<T>>();
 		public void AddListener(Action<T> call) { calls.Add(call); }
-		public void RemoveAllListeners() { calls.Clear(); }
 		public void Invoke(T value)
 		{
 			foreach (Action<T> call in calls.ToArray()) call(value);
@@ -40,7 +37,6 @@ namespace UnityEngine.UI
 	public class Image : Graphic
 	{
 		public Sprite sprite;
-		public float fillAmount = 1f;
 	}
 
 	public class Text : Graphic
@@ -60,28 +56,11 @@ namespace UnityEngine.UI
 		public ButtonClickedEvent onClick = new ButtonClickedEvent();
 	}
 
-	public class Toggle : Selectable
-	{
-		bool on;
-		public Events.UnityEvent<bool> onValueChanged = new Events.UnityEvent<bool>();
-		public bool isOn
-		{
-			get { return on; }
-			set
-			{
-				if (on == value) return;
-				on = value;
-				onValueChanged.Invoke(value);
-			}
-		}
-	}
-
 	public class Slider : Selectable
 	{
 		float current;
 		public float minValue;
 		public float maxValue = 1f;
-		public bool wholeNumbers;
 		public Events.UnityEvent<float> onValueChanged = new Events.UnityEvent<float>();
 		// The value stays within min and max, as the engine's slider keeps it.
 		public float value
@@ -90,7 +69,6 @@ namespace UnityEngine.UI
 			set
 			{
 				float clamped = Mathf.Clamp(value, minValue, maxValue);
-				if (wholeNumbers) clamped = Mathf.Round(clamped);
 				if (clamped == current) return;
 				current = clamped;
 				onValueChanged.Invoke(clamped);
@@ -112,7 +90,6 @@ namespace UnityEngine.UI
 	public class ScrollRect : Behaviour
 	{
 		public float verticalNormalizedPosition;
-		public float horizontalNormalizedPosition;
 	}
 }
 
@@ -125,15 +102,9 @@ namespace UnityEngine.EventSystems
 
 	public class EventSystem : Behaviour { }
 
-	public class BaseEventData
+	public class PointerEventData
 	{
-		public BaseEventData(EventSystem eventSystem) { }
-	}
-
-	public class PointerEventData : BaseEventData
-	{
-		public Vector2 position;
-		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+		public PointerEventData(EventSystem eventSystem) { }
 	}
 
 	// Sends the pointer's enter, exit and click to the overrides of a subclass.

@@ -40,7 +40,6 @@ namespace UnityEngine
 			pendingDestroy.Clear();
 			hovered = null;
 			Time.time = 0;
-			Time.frameCount = 0;
 			Input.Clear();
 			Camera.mainCamera = null;
 			Cursor.current = null;
@@ -77,7 +76,7 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void Send(GameObject go, string name)
+		static void Send(GameObject go, string name)
 		{
 			foreach (Component c in go.components.ToArray()) Call(c, name);
 		}
@@ -143,13 +142,6 @@ namespace UnityEngine
 			if (b.gameObject == null || !b.gameObject.activeInHierarchy) return;
 			if (b.enabled) Wake(b);
 			else if (enabledSent.Remove(b)) Call(b, "OnDisable");
-		}
-
-		internal static Transform TransformOf(Object o)
-		{
-			if (o is GameObject go) return go.transform;
-			if (o is Component c) return c.transform;
-			return null;
 		}
 
 		// Destroy takes effect at the end of the current frame or input event, as in the engine.
@@ -233,10 +225,8 @@ namespace UnityEngine
 		{
 			GameObject copy = new GameObject(source.name);
 			copy.tag = source.tag;
-			copy.layer = source.layer;
 			copy.activeSelfValue = source.activeSelfValue;
 			copy.transform.localPosition = source.transform.localPosition;
-			copy.transform.localScale = source.transform.localScale;
 			map[source] = copy;
 			map[source.transform] = copy.transform;
 			foreach (Component c in source.components)
@@ -325,12 +315,6 @@ namespace UnityEngine
 			return co;
 		}
 
-		internal static void StopCoroutine(Coroutine co) { if (co != null) co.done = true; }
-		internal static void StopCoroutines(MonoBehaviour owner)
-		{
-			foreach (Coroutine co in coroutines) if (co.owner == owner) co.done = true;
-		}
-
 		static void Step(Coroutine co)
 		{
 			if (co.done || Time.time < co.waitUntil) return;
@@ -357,18 +341,11 @@ namespace UnityEngine
 			while (!other.done) yield return null;
 		}
 
-		internal static IEnumerator InvokeLater(MonoBehaviour owner, string method, float delay)
-		{
-			yield return new WaitForSeconds(delay);
-			Call(owner, method);
-		}
-
 		static bool Live(Component c) { return !c.destroyed && c.gameObject != null && c.gameObject.activeInHierarchy && IsEnabled(c); }
 
 		// One frame: pending Starts, then Update, LateUpdate, coroutines, and the destroys.
 		public static void Frame()
 		{
-			Time.frameCount++;
 			Time.deltaTime = FrameTime;
 			while (pendingStart.Count > 0)
 			{
@@ -453,12 +430,6 @@ namespace UnityEngine
 					button.onClick.Invoke();
 					handled = true;
 				}
-				UI.Toggle toggle = go.GetComponent<UI.Toggle>();
-				if (toggle != null && toggle.interactable)
-				{
-					toggle.isOn = !toggle.isOn;
-					handled = true;
-				}
 			}
 			FlushDestroy();
 			Frame();
@@ -512,16 +483,6 @@ namespace UnityEngine
 			Mouse(go, "OnMouseExit");
 			Pointer(go, h => (h as IPointerExitHandler)?.OnPointerExit(new PointerEventData(null)));
 			Frame();
-		}
-
-		// Finds an object by its path of names from a root ("Scene/Menu/Button"), active or not.
-		public static GameObject FindPath(string path)
-		{
-			foreach (GameObject go in AllObjects())
-			{
-				if (PathOf(go) == path) return go;
-			}
-			return null;
 		}
 
 		public static string PathOf(GameObject go)

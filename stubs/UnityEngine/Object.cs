@@ -16,7 +16,6 @@ namespace UnityEngine
 		string objectName = "";
 		public virtual string name { get { return objectName; } set { objectName = value; } }
 
-		public int GetInstanceID() { return id; }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 		public override bool Equals(object other) { return ReferenceEquals(this, other); }
 		public override int GetHashCode() { return id; }
@@ -35,36 +34,9 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj) { Engine.Destroy(obj); }
 		public static void Destroy(Object obj, float delay) { Engine.Destroy(obj); }
-		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
-		public static void DontDestroyOnLoad(Object obj) { }
 
 		public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null); }
 		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Engine.Clone(original, parent); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-		{
-			T copy = (T)Engine.Clone(original, null);
-			Engine.TransformOf(copy).position = position;
-			return copy;
-		}
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-		{
-			T copy = (T)Engine.Clone(original, parent);
-			Engine.TransformOf(copy).position = position;
-			return copy;
-		}
-
-		public static T FindObjectOfType<T>() where T : Object
-		{
-			foreach (GameObject go in Engine.AllObjects())
-			{
-				if (go.activeInHierarchy)
-				{
-					T c = go.GetComponent<T>();
-					if (c != null) return c;
-				}
-			}
-			return null;
-		}
 	}
 
 	public sealed class GameObject : Object
@@ -72,9 +44,7 @@ namespace UnityEngine
 		internal readonly List<Component> components = new List<Component>();
 		internal bool activeSelfValue = true;
 		public string tag = "Untagged";
-		public int layer;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -82,11 +52,6 @@ namespace UnityEngine
 			t.gameObjectValue = this;
 			components.Add(t);
 			Engine.Register(this);
-		}
-
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (Type type in components) AddComponent(type);
 		}
 
 		public Transform transform { get { return (Transform)components[0]; } }
@@ -101,7 +66,6 @@ namespace UnityEngine
 				return p == null || p.gameObject.activeInHierarchy;
 			}
 		}
-		public bool isStatic { get; set; }
 
 		public void SetActive(bool value)
 		{
@@ -193,7 +157,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject FindGameObjectWithTag(string tag)
 		{
 			foreach (GameObject go in Engine.AllObjects())
@@ -202,17 +165,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> list = new List<GameObject>();
-			foreach (GameObject go in Engine.AllObjects())
-			{
-				if (go.tag == tag && go.activeInHierarchy) list.Add(go);
-			}
-			return list.ToArray();
-		}
-
-		public void SendMessage(string method) { Engine.Send(this, method); }
 	}
 
 	public class Component : Object
@@ -223,7 +175,6 @@ namespace UnityEngine
 		public override string name { get { return gameObjectValue.name; } set { gameObjectValue.name = value; } }
 		public Transform transform { get { return gameObjectValue.transform; } }
 		public string tag { get { return gameObjectValue.tag; } set { gameObjectValue.tag = value; } }
-		public bool CompareTag(string t) { return gameObjectValue.tag == t; }
 		public T GetComponent<T>() { return gameObjectValue.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return gameObjectValue.GetComponent(type); }
 		public bool TryGetComponent<T>(out T component) { return gameObjectValue.TryGetComponent(out component); }
@@ -233,7 +184,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>() { return gameObjectValue.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObjectValue.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return gameObjectValue.GetComponentInParent<T>(); }
-		public void SendMessage(string method) { Engine.Send(gameObjectValue, method); }
 	}
 
 	public class Transform : Component, IEnumerable
@@ -241,27 +191,15 @@ namespace UnityEngine
 		internal Transform parentValue;
 		internal readonly List<Transform> children = new List<Transform>();
 		public Vector3 localPosition;
-		public Vector3 localScale = Vector3.one;
-		public Quaternion localRotation = Quaternion.identity;
 
 		public Transform parent { get { return parentValue; } set { SetParent(value); } }
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
-		public Transform root { get { Transform t = this; while (t.parentValue != null) t = t.parentValue; return t; } }
-		public int GetSiblingIndex() { return parentValue == null ? 0 : parentValue.children.IndexOf(this); }
-		public void SetAsLastSibling() { if (parentValue != null) { parentValue.children.Remove(this); parentValue.children.Add(this); } }
-		public void SetAsFirstSibling() { if (parentValue != null) { parentValue.children.Remove(this); parentValue.children.Insert(0, this); } }
 
-		// Positions add up along the hierarchy; rotation and scale are kept but not applied.
+		// Positions add up along the hierarchy; there is no rotation or scale.
 		public Vector3 position
 		{
 			get { return parentValue == null ? localPosition : parentValue.position + localPosition; }
 			set { localPosition = parentValue == null ? value : value - parentValue.position; }
 		}
-		public Quaternion rotation { get { return localRotation; } set { localRotation = value; } }
-		public Vector3 eulerAngles { get; set; }
-		public Vector3 localEulerAngles { get; set; }
-		public Vector3 lossyScale { get { return localScale; } }
 
 		public void SetParent(Transform newParent) { SetParent(newParent, true); }
 		public void SetParent(Transform newParent, bool worldPositionStays)
@@ -276,8 +214,6 @@ namespace UnityEngine
 			if (!was && now) Engine.Activated(gameObject);
 			if (was && !now) Engine.Deactivated(gameObject);
 		}
-		public void Translate(Vector3 delta) { localPosition = localPosition + delta; }
-		public void Rotate(Vector3 euler) { eulerAngles = eulerAngles + euler; }
 		public Transform Find(string childName)
 		{
 			foreach (Transform child in children)
@@ -317,10 +253,6 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
-		public void StopCoroutine(Coroutine routine) { Engine.StopCoroutine(routine); }
-		public void StopAllCoroutines() { Engine.StopCoroutines(this); }
-		public void Invoke(string method, float delay) { Engine.StartCoroutine(this, Engine.InvokeLater(this, method, delay)); }
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class ScriptableObject : Object
@@ -347,13 +279,5 @@ namespace UnityEngine
 	{
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
-	}
-	public class WaitForEndOfFrame : YieldInstruction { }
-	public class CustomYieldInstruction : IEnumerator
-	{
-		public virtual bool keepWaiting { get { return false; } }
-		public object Current { get { return null; } }
-		public bool MoveNext() { return keepWaiting; }
-		public void Reset() { }
 	}
 }

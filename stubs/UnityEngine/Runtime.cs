@@ -10,9 +10,6 @@ namespace UnityEngine
 	{
 		public static float deltaTime = Engine.FrameTime;
 		public static float time;
-		public static int frameCount;
-		public static float timeScale = 1f;
-		public static float unscaledDeltaTime { get { return deltaTime; } }
 	}
 
 	// The mouse state that the driver's press, hold and release set for the frames they run.
@@ -25,7 +22,6 @@ namespace UnityEngine
 		public static bool GetMouseButton(int button) { return button == 0 && held; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && down; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && up; }
-		public static int touchCount { get { return 0; } }
 
 		internal static void Press(Vector3 at)
 		{
@@ -54,7 +50,6 @@ namespace UnityEngine
 		}
 	}
 
-	public enum RuntimePlatform { LinuxPlayer, WindowsPlayer, OSXPlayer, Android, IPhonePlayer }
 	public enum SystemLanguage { English, German, Russian, French, Spanish, Unknown }
 	public enum DeviceType { Unknown, Handheld, Console, Desktop }
 	public enum CursorMode { Auto, ForceSoftware }
@@ -80,16 +75,8 @@ namespace UnityEngine
 		}
 		public static int targetFrameRate = -1;
 		public static SystemLanguage systemLanguage = SystemLanguage.English;
-		public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
-		public static bool isPlaying = true;
 		public static bool quitRequested;
-		public static event Action quitting = () => { };
-		public static void Quit()
-		{
-			quitRequested = true;
-			quitting();
-		}
-		public static void OpenURL(string url) { }
+		public static void Quit() { quitRequested = true; }
 	}
 
 	public static class Screen
@@ -113,13 +100,6 @@ namespace UnityEngine
 	public static class QualitySettings
 	{
 		public static int vSyncCount = 1;
-	}
-
-	public static class Debug
-	{
-		public static void Log(object message) { }
-		public static void LogWarning(object message) { Console.Error.WriteLine(message); }
-		public static void LogError(object message) { Console.Error.WriteLine(message); }
 	}
 
 	public class TextAsset : Object
@@ -176,23 +156,15 @@ namespace UnityEngine
 		public string url;
 		public string error = "no network";
 		public string text = "";
-		public bool isDone = true;
 		public WWW(string url) { this.url = url; }
 		public void Dispose() { }
 	}
 
 	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
 	public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
 	[AttributeUsage(AttributeTargets.Field)]
 	public class MultilineAttribute : Attribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
-	[AttributeUsage(AttributeTargets.Field)]
-	public class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int min, int max) { } }
-	[AttributeUsage(AttributeTargets.Field)]
-	public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-	[AttributeUsage(AttributeTargets.Field)]
-	public class TooltipAttribute : Attribute { public TooltipAttribute(string text) { } }
 	[AttributeUsage(AttributeTargets.Class)]
 	public class CreateAssetMenuAttribute : Attribute
 	{
@@ -203,7 +175,6 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public class RequireComponent : Attribute { public RequireComponent(Type type) { } }
 	[AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
-	[AttributeUsage(AttributeTargets.Class)] public class DisallowMultipleComponent : Attribute { }
 }
 
 namespace UnityEngine.SceneManagement
