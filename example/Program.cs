@@ -17,7 +17,7 @@ public static class Program
 		Scene.Build();
 		Engine.Frame();
 		Console.WriteLine("Saves in " + Application.persistentDataPath + ". Type help for the commands.");
-		Dictionary<string, string> seen = Texts(null);
+		seen = Texts(null);
 		Print(seen, null);
 		string line;
 		while ((line = Console.ReadLine()) != null)
@@ -33,11 +33,19 @@ public static class Program
 			{
 				Console.WriteLine("error: " + e.Message);
 			}
-			Dictionary<string, string> now = Texts(null);
-			Print(now, seen);
-			seen = now;
+			PrintChanges();
 			if (Application.quitRequested) break;
 		}
+	}
+
+	// The texts on screen after the last action.
+	static Dictionary<string, string> seen;
+
+	static void PrintChanges()
+	{
+		Dictionary<string, string> now = Texts(null);
+		Print(now, seen);
+		seen = now;
 	}
 
 	static void Run(string[] words)
@@ -50,7 +58,8 @@ public static class Program
 				break;
 			case "hold":
 				float seconds = words.Length > 2 ? float.Parse(words[2], CultureInfo.InvariantCulture) : 0.5f;
-				Report(Find(name), go => Engine.Hold(go, seconds));
+				// What the held press shows (a tooltip) is printed before the release hides it.
+				Report(Find(name), go => Engine.Hold(go, seconds, PrintChanges));
 				break;
 			case "hover":
 				GameObject target = Find(name);

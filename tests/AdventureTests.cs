@@ -545,7 +545,7 @@ public class AdventureTests : SceneTest
 		Cell cell = PlayUntilOpen(Cell.contentType.Coins);
 		int coins = gm.coins;
 
-		Engine.Hold(cell.cellContentCoins, 0.5f);
+		Engine.Hold(cell.cellContentCoins, 0.5f, null);
 		// The tooltip showed while held (its texts stay) and went with the release.
 		Assert.Equal(LocalizationManager.Localize("tooltip_content_coins_header"), cm.textTooltipHeader.text);
 		Assert.NotEqual("tooltip_content_coins_header", cm.textTooltipHeader.text);
@@ -553,7 +553,7 @@ public class AdventureTests : SceneTest
 		Assert.Equal(coins, gm.coins);
 		Assert.Equal(Cell.contentType.Coins, cell.cellContentType);
 
-		Engine.Hold(cm.classSkillCard.gameObject, 0.5f);
+		Engine.Hold(cm.classSkillCard.gameObject, 0.5f, null);
 		Assert.Equal(0, cm.classSkillCard.skillCooldownCurrent);
 		Assert.Equal(0, cm.playerArmorCurrent);
 

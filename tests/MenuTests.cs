@@ -309,7 +309,7 @@ public class MenuTests : SceneTest
 		Assert.Equal("Runs: 0. Best floor: 0. Best score: 0.", Text("Adventure 1/Content/Total Progress"));
 		Assert.False(Click("Button Forward"));
 
-		Engine.Hold(Find("Adventure 1/Content/Artifact Card"), 0.5f);
+		Engine.Hold(Find("Adventure 1/Content/Artifact Card"), 0.5f, null);
 
 		Assert.Equal("Artifact", ctx.cellsManager.textTooltipHeader.text);
 		Assert.Equal("Found in the first adventure: +1 health recovery.", ctx.cellsManager.textTooltipDescription.text);

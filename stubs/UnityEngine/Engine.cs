@@ -400,10 +400,11 @@ namespace UnityEngine
 
 		// A press and release over the object: the press frame, then the release frame. A UI
 		// button on it runs its call; an event trigger gets the click.
-		public static bool Click(GameObject go) { return Hold(go, 0f); }
+		public static bool Click(GameObject go) { return Hold(go, 0f, null); }
 
-		// A press held for the given seconds (OnMouseDrag every frame meanwhile), then released.
-		public static bool Hold(GameObject go, float seconds)
+		// A press held for the given seconds (OnMouseDrag every frame meanwhile), then released;
+		// whileHeld looks at the screen just before the release.
+		public static bool Hold(GameObject go, float seconds, Action whileHeld)
 		{
 			if (go == null || !go.activeInHierarchy) return false;
 			bool handled = Clickable(go);
@@ -416,6 +417,7 @@ namespace UnityEngine
 				Mouse(go, "OnMouseDrag");
 				Frame();
 			}
+			if (whileHeld != null) whileHeld();
 			Input.Release();
 			// The release first sends OnMouseUp, then OnMouseUpAsButton when it ends over the object.
 			bool over = Clickable(go);
