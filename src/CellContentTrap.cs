@@ -146,7 +146,7 @@ public class CellContentTrap : MonoBehaviour
         //at first check if you don't have an Area trap
         for (int i = 0; i < cellsManager.allCells.Length; i++)
         {
-            // One open Disabling/Traps area effect anywhere on the board blocks every disarm.
+            // One open Debuff/Traps area effect anywhere on the board blocks every disarm.
             // Further matches change nothing.
             if ((cellsManager.allCells[i].isOpen) && (cellsManager.allCells[i].cellContentType == Cell.contentType.AreaEffect) && (cellsManager.allCells[i].cellContentAreaEffect.GetComponent<CellContentAreaEffect>().areaType == CellContentAreaEffect.Type.Debuff) && (cellsManager.allCells[i].cellContentAreaEffect.GetComponent<CellContentAreaEffect>().areaSubtype == CellContentAreaEffect.Subtype.Traps))
 
