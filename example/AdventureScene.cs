@@ -779,17 +779,9 @@ public static class AdventureScene
 
 			Transform t = panel.transform;
 			lite.textMusicVolume = NewText(t, "Music Volume");
-			lite.sliderMusic = NewSlider(t, "Music Slider");
-			lite.sliderMusic.minValue = 0f;
-			lite.sliderMusic.maxValue = 100f;
-			lite.sliderMusic.onValueChanged.AddListener(lite.UpdateMusicVolumeText);
-			lite.sliderMusic.onValueChanged.AddListener(ctx.soundManager.SetMusicVolume);
+			lite.sliderMusic = NewVolumeSlider(t, "Music Slider", lite.UpdateMusicVolumeText, ctx.soundManager.SetMusicVolume);
 			lite.textEffectsVolume = NewText(t, "Effects Volume");
-			lite.sliderEffects = NewSlider(t, "Effects Slider");
-			lite.sliderEffects.minValue = 0f;
-			lite.sliderEffects.maxValue = 100f;
-			lite.sliderEffects.onValueChanged.AddListener(lite.UpdateEffectsVolumeText);
-			lite.sliderEffects.onValueChanged.AddListener(ctx.soundManager.SetSFXVolume);
+			lite.sliderEffects = NewVolumeSlider(t, "Effects Slider", lite.UpdateEffectsVolumeText, ctx.soundManager.SetSFXVolume);
 			NewButton(t, "Button Exit", "run_button_exit", lite.ExitGame);
 			// The volumes are kept when the popup closes.
 			Button close = NewButton(t, "Button Close", "run_button_back", popup.OpenCloseUIPopup);

@@ -218,6 +218,17 @@ public static class MenuScene
 		return Child<Slider>(parent, name);
 	}
 
+	// A volume slider of a settings popup: 0 to 100, showing its value and setting the mixer.
+	internal static Slider NewVolumeSlider(Transform parent, string name, System.Action<float> showValue, System.Action<float> setVolume)
+	{
+		Slider slider = NewSlider(parent, name);
+		slider.minValue = 0f;
+		slider.maxValue = 100f;
+		slider.onValueChanged.AddListener(showValue);
+		slider.onValueChanged.AddListener(setVolume);
+		return slider;
+	}
+
 	// A world object that takes mouse clicks (OnMouse... handlers need a 2D collider).
 	internal static GameObject NewClickable(Transform parent, string name)
 	{
@@ -1157,18 +1168,10 @@ public static class MenuScene
 			settings.languageSpriteRenderer = NewImage(language.transform, "Flag");
 
 			settings.textMusicVolume = NewText(page, "Music Volume");
-			settings.sliderMusic = NewSlider(page, "Music Slider");
-			settings.sliderMusic.minValue = 0f;
-			settings.sliderMusic.maxValue = 100f;
-			settings.sliderMusic.onValueChanged.AddListener(settings.UpdateMusicVolumeText);
-			settings.sliderMusic.onValueChanged.AddListener(ctx.soundManager.SetMusicVolume);
+			settings.sliderMusic = NewVolumeSlider(page, "Music Slider", settings.UpdateMusicVolumeText, ctx.soundManager.SetMusicVolume);
 
 			settings.textEffectsVolume = NewText(page, "Effects Volume");
-			settings.sliderEffects = NewSlider(page, "Effects Slider");
-			settings.sliderEffects.minValue = 0f;
-			settings.sliderEffects.maxValue = 100f;
-			settings.sliderEffects.onValueChanged.AddListener(settings.UpdateEffectsVolumeText);
-			settings.sliderEffects.onValueChanged.AddListener(ctx.soundManager.SetSFXVolume);
+			settings.sliderEffects = NewVolumeSlider(page, "Effects Slider", settings.UpdateEffectsVolumeText, ctx.soundManager.SetSFXVolume);
 
 			NewButton(page, "Button Inventory Tooltip", "menu_button_inventory_tooltip", gm.ToggleOnOffInventoryTooltip);
 			NewButton(page, "Button Exit", "menu_button_exit", settings.ExitGame);
