@@ -73,9 +73,9 @@ public class CellContentNote : MonoBehaviour
         // Added to the run summary as well as the player total, so the end screen can count note
         // experience.
         cellsManager.summaryEXPGained += rewardExperienceValue;
-        cellsManager.tasksManager.IncrementTaskProgress(38, 1);
-        cellsManager.tasksManager.IncrementTaskProgress(39, 1);
-        cellsManager.tasksManager.IncrementTaskProgress(40, 1);
+        cellsManager.tasksManager.IncrementTaskProgress(38);
+        cellsManager.tasksManager.IncrementTaskProgress(39);
+        cellsManager.tasksManager.IncrementTaskProgress(40);
     }
 
     public void RemoveCellContentEvent()

@@ -221,9 +221,9 @@ public class CellContentShrine : MonoBehaviour
     /// </summary>
     public void Pray()
     {
-        cellsManager.tasksManager.IncrementTaskProgress(32, 1);
-        cellsManager.tasksManager.IncrementTaskProgress(33, 1);
-        cellsManager.tasksManager.IncrementTaskProgress(34, 1);
+        cellsManager.tasksManager.IncrementTaskProgress(32);
+        cellsManager.tasksManager.IncrementTaskProgress(33);
+        cellsManager.tasksManager.IncrementTaskProgress(34);
         GrantReward();
         GrantPenalty();
         RemoveCellContentEvent();

@@ -148,8 +148,8 @@ public class ClassSkill : MonoBehaviour
     }
     
     /// <summary>
-    /// Every open Debuff/HeroPowerCooldown area cell is applied here. With several such cells only
-    /// the last one counts, since each one overwrites the value; for example cooldown 3 with effectValue 2 gives
+    /// Every open Debuff area cell is applied here. With several HeroPowerCooldown cells only the last one
+    /// counts, since each one overwrites the value; for example cooldown 3 with effectValue 2 gives
     /// 6 turns.
     /// </summary>
     public void ActivateCooldown()

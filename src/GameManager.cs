@@ -301,28 +301,28 @@ public class GameManager : MonoBehaviour
 			playerHPRecoveryBase = playerHPRecoveryBase + playerHPRecoveryArtifactBonus;
 			// The task progress is incremented on every call, not only the first time the quest is
 			// finished.
-			tasksManager.IncrementTaskProgress(45, 1);
+			tasksManager.IncrementTaskProgress(45);
 		}
 		if (questStatus[1] == 3)
 		{
 			playerManaBase = playerManaBase + playerManaArtifactBonus;
-			tasksManager.IncrementTaskProgress(46, 1);
+			tasksManager.IncrementTaskProgress(46);
 		}
 		if (questStatus[2] == 3)
 		{
 			playerHPBase = playerHPBase + playerHPArtifactBonus;
-			tasksManager.IncrementTaskProgress(47, 1);
+			tasksManager.IncrementTaskProgress(47);
 		}
 		if (questStatus[3] == 3)
 		{
 			playerATKBase = playerATKBase + playerATKArtifactBonus;
 			playerCriticalChanceBase = playerCriticalChanceBase + playerCriticalChanceArtifactBonus;
-			tasksManager.IncrementTaskProgress(48, 1);
+			tasksManager.IncrementTaskProgress(48);
 		}
 		if (questStatus[4] == 3)
 		{
 			playerSpellpowerBase = playerSpellpowerBase + playerSpellpowerArtifactBonus;
-			tasksManager.IncrementTaskProgress(49, 1);
+			tasksManager.IncrementTaskProgress(49);
 		}
 
 		// Level 0 only happens with no save file, so this fills in new-player defaults and writes
@@ -369,10 +369,10 @@ public class GameManager : MonoBehaviour
 			adventurePendingFloor = 1;
 
 			tasksManager.InitializeData();
-			tasksManager.IncrementTaskProgress(41, 1);
-			tasksManager.IncrementTaskProgress(42, 1);
-			tasksManager.IncrementTaskProgress(43, 1);
-			tasksManager.IncrementTaskProgress(44, 1);
+			tasksManager.IncrementTaskProgress(41);
+			tasksManager.IncrementTaskProgress(42);
+			tasksManager.IncrementTaskProgress(43);
+			tasksManager.IncrementTaskProgress(44);
 			SaveData();
 		}
 	}
@@ -820,46 +820,46 @@ public class GameManager : MonoBehaviour
 		{
 			if(tier == 1)
 			{
-				tasksManager.IncrementTaskProgress(8, 1);
+				tasksManager.IncrementTaskProgress(8);
 			}
 			if (tier == 2)
 			{
-				tasksManager.IncrementTaskProgress(9, 1);
+				tasksManager.IncrementTaskProgress(9);
 			}
 			if (tier == 3)
 			{
-				tasksManager.IncrementTaskProgress(10, 1);
+				tasksManager.IncrementTaskProgress(10);
 			}
 			if (tier == 4)
 			{
-				tasksManager.IncrementTaskProgress(11, 1);
+				tasksManager.IncrementTaskProgress(11);
 			}
 			if (tier == 5)
 			{
-				tasksManager.IncrementTaskProgress(12, 1);
+				tasksManager.IncrementTaskProgress(12);
 			}
 		}
 		if (floor == 25)
 		{
 			if (tier == 1)
 			{
-				tasksManager.IncrementTaskProgress(50, 1);
+				tasksManager.IncrementTaskProgress(50);
 			}
 			if (tier == 2)
 			{
-				tasksManager.IncrementTaskProgress(51, 1);
+				tasksManager.IncrementTaskProgress(51);
 			}
 			if (tier == 3)
 			{
-				tasksManager.IncrementTaskProgress(52, 1);
+				tasksManager.IncrementTaskProgress(52);
 			}
 			if (tier == 4)
 			{
-				tasksManager.IncrementTaskProgress(53, 1);
+				tasksManager.IncrementTaskProgress(53);
 			}
 			if (tier == 5)
 			{
-				tasksManager.IncrementTaskProgress(54, 1);
+				tasksManager.IncrementTaskProgress(54);
 			}
 		}
 	}
@@ -1090,10 +1090,10 @@ public class GameManager : MonoBehaviour
 			playerLVL = playerLVL + 1;
 			attributePoints = attributePoints + 1;
 			UpdateNotifyCharacterSkillPoints();
-			tasksManager.IncrementTaskProgress(41, 1);
-			tasksManager.IncrementTaskProgress(42, 1);
-			tasksManager.IncrementTaskProgress(43, 1);
-			tasksManager.IncrementTaskProgress(44, 1);
+			tasksManager.IncrementTaskProgress(41);
+			tasksManager.IncrementTaskProgress(42);
+			tasksManager.IncrementTaskProgress(43);
+			tasksManager.IncrementTaskProgress(44);
 		}
 		// At or past the end of the milestone table every further level costs the last entry,
 		// 50000 EXP. This check runs after the first one, so a hero who reaches the last table
@@ -1107,10 +1107,10 @@ public class GameManager : MonoBehaviour
 			playerLVL = playerLVL + 1;
 			attributePoints = attributePoints + 1;
 			UpdateNotifyCharacterSkillPoints();
-			tasksManager.IncrementTaskProgress(41, 1);
-			tasksManager.IncrementTaskProgress(42, 1);
-			tasksManager.IncrementTaskProgress(43, 1);
-			tasksManager.IncrementTaskProgress(44, 1);
+			tasksManager.IncrementTaskProgress(41);
+			tasksManager.IncrementTaskProgress(42);
+			tasksManager.IncrementTaskProgress(43);
+			tasksManager.IncrementTaskProgress(44);
 		}
 		// The milestone is refreshed only here, after both checks, so both branches compare
 		// against the milestone from before this call.
@@ -1186,7 +1186,7 @@ public class GameManager : MonoBehaviour
 		SaveData();
 		UpdateTexts();
 
-		tasksManager.IncrementTaskProgress(20, 1);
+		tasksManager.IncrementTaskProgress(20);
 	}
 
 	public void ShowInventoryTooltip()

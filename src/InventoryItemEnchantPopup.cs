@@ -74,7 +74,7 @@ public class InventoryItemEnchantPopup : MonoBehaviour
             // Damage.
             if (generatedSpells[i].skillType == InventoryItemSkillScriptableObject.Type.Target)
             {
-                // Attack/Health
+                // Damage/Health
                 if (generatedSpells[i].skillSubtype == InventoryItemSkillScriptableObject.Subtype.Damage || generatedSpells[i].skillSubtype == InventoryItemSkillScriptableObject.Subtype.Health)
                 {
                     // Power scaled by spellpower as a percentage, truncated toward zero: 25 damage
@@ -115,7 +115,7 @@ public class InventoryItemEnchantPopup : MonoBehaviour
             // Area of Effect.
             if (generatedSpells[i].skillType == InventoryItemSkillScriptableObject.Type.AOE)
             {
-                // Attack/Random
+                // Damage/Random
                 if (generatedSpells[i].skillSubtype == InventoryItemSkillScriptableObject.Subtype.Damage || generatedSpells[i].skillSubtype == InventoryItemSkillScriptableObject.Subtype.Random)
                 {
                     textGeneratedSkillsMain[i].text = (((int)((generatedSpells[i].skillDamage) * gameManager.playerSpellpower / 100))).ToString();

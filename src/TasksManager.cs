@@ -56,7 +56,7 @@ public class TasksManager : MonoBehaviour
     }
 
     // CALLED from other scripts.
-    public void IncrementTaskProgress(int taskId, int value)
+    public void IncrementTaskProgress(int taskId, int value = 1)
     {
         if (tasksProgress[taskId] < allTaskScriptableObjects[taskId].taskGoalValue)
         {
