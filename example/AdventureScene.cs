@@ -24,7 +24,7 @@ public partial class SceneContext
 // texts, fade, summary screen, music).
 public static class AdventureScene
 {
-	// Sizes the code indexes (shared/SCENE.md).
+	// Sizes the code indexes: a smaller array throws.
 	const int Columns = 5;
 	const int Rows = 5;
 	const int OneShotEffects = 55;

@@ -30,7 +30,7 @@ public partial class SceneContext
 // and journal, tasks, chests, the three inventories, every popup and tab, settings and language.
 public static class MenuScene
 {
-	// Sizes the code indexes (shared/SCENE.md).
+	// Sizes the code indexes: a smaller array throws.
 	const int TaskCount = 55;
 	const int ChestSlots = 4;
 	const int SoundCount = 95;

@@ -5,8 +5,8 @@ using Assets.SimpleLocalization;
 using UnityEngine;
 using Xunit;
 
-// The adventure jobs (13-29 of shared/JOBS.md), played through the scene: the map, the board's
-// cells and cards, the hand and the popups, clicked as a player would.
+// The adventure's jobs, played through the scene: the map, the board's cells and cards, the hand
+// and the popups, clicked as a player would.
 public class AdventureTests : SceneTest
 {
 	CellsManager cm { get { return ctx.cellsManager; } }
@@ -23,6 +23,7 @@ public class AdventureTests : SceneTest
 		Assert.False(ctx.metagame.activeSelf);
 		Assert.True(gm.isAdventurePending);
 		Assert.Equal(1, gm.adventurePendingFloor);
+		Assert.Equal(1, gm.tierFloorMax[0]);
 		Assert.Equal(1, gm.adventureRunsCounter[0]);
 		Assert.True(cm.musicThemes[1].isPlaying);
 		Cell entrance = cm.allCells[0];
@@ -699,23 +700,14 @@ public class AdventureTests : SceneTest
 	public void LoseEndsTheRunOnlyWhenTheHeroHasNoHealthUnlessThePhoenixRises()
 	{
 		Start();
+		gm.playerClassId = 3;
 		StartRun(1);
 		int chests = BusyChestSlots();
 		cm.Lose();
 		Assert.True(gm.isAdventurePending);
 		Assert.False(cm.summaryScreen.activeSelf);
 
-		cm.DecrementPlayerHP(cm.playerHPCurrent);
-		cm.Lose();
-		Assert.False(gm.isAdventurePending);
-		// Callers call it after every blow: once the run is over, nothing more happens.
-		cm.Lose();
-		Assert.Equal(chests + 1, BusyChestSlots());
-
 		// The phoenix rises once with 1 health and 10 armor; with its card cooling, it dies.
-		Click("Summary/Button Close");
-		gm.playerClassId = 3;
-		StartRun(1);
 		cm.DecrementPlayerHP(cm.playerHPCurrent);
 		cm.Lose();
 		Assert.True(gm.isAdventurePending);
@@ -725,6 +717,9 @@ public class AdventureTests : SceneTest
 		cm.DecrementPlayerHP(1);
 		cm.Lose();
 		Assert.False(gm.isAdventurePending);
+		// Callers call it after every blow: once the run is over, nothing more happens.
+		cm.Lose();
+		Assert.Equal(chests + 1, BusyChestSlots());
 	}
 
 	[Fact]

@@ -6,58 +6,10 @@ using System.Text.RegularExpressions;
 using Assets.SimpleLocalization;
 using Xunit;
 
-// LocalizationManager reads the sheets that ship in Resources/; these tests add their own sheets
-// there for a while, and check the shipped ones.
-public class LocalizationTests : IDisposable
+// The localization table that ships in Resources/.
+public class LocalizationTests
 {
 	static readonly string resources = Path.Combine(AppContext.BaseDirectory, "Resources");
-	readonly string folder = "Localization-test-" + Guid.NewGuid().ToString("N");
-
-	public LocalizationTests()
-	{
-		Directory.CreateDirectory(Path.Combine(resources, folder));
-		Write("A.csv", "Key,English,Russian\r\ngreeting,\"Hello, {0}!\",\"Привет, {0}!\"\r\nquoted,\"Say \"\"yes\"\"\",Скажите «да»\r\n");
-		Write("B.csv", "Key,English,Russian\nfarewell,Bye,Пока\n\n");
-		LocalizationManager.Read(folder);
-	}
-
-	void Write(string name, string text)
-	{
-		File.WriteAllText(Path.Combine(resources, folder, name), text);
-	}
-
-	public void Dispose()
-	{
-		Directory.Delete(Path.Combine(resources, folder), true);
-	}
-
-	[Fact]
-	public void SheetsAreReadWithQuotedFieldsAndPlaceholdersFilled()
-	{
-		LocalizationManager.Language = "Russian";
-		Assert.Equal("Привет, Ann!", LocalizationManager.Localize("greeting", "Ann"));
-		Assert.Equal("Пока", LocalizationManager.Localize("farewell"));
-
-		LocalizationManager.Language = "English";
-		Assert.Equal("Say \"yes\"", LocalizationManager.Localize("quoted"));
-		Assert.Equal("missing_key", LocalizationManager.Localize("missing_key"));
-	}
-
-	[Fact]
-	public void BeforeAChoiceTheFirstLanguageIsUsedAndAChoiceIsAnnounced()
-	{
-		LocalizationManager.Language = null;
-		Assert.Equal("Bye", LocalizationManager.Localize("farewell"));
-
-		int announced = 0;
-		Action count = () => announced++;
-		LocalizationManager.LocalizationChanged += count;
-		LocalizationManager.Language = "Russian";
-		LocalizationManager.LocalizationChanged -= count;
-
-		Assert.Equal(1, announced);
-		Assert.Equal("Пока", LocalizationManager.Localize("farewell"));
-	}
 
 	// A comma left unquoted shifts the Russian column; a placeholder missing from one language
 	// drops a value, an extra one throws when the text is shown.

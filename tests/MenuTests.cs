@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The menu jobs (shared/JOBS.md 1-12) played through the scene, then the rules they rest on.
+// The menu's jobs played through the scene, then the rules they rest on.
 public class MenuTests : SceneTest
 {
 	GameManager gm { get { return ctx.gameManager; } }
@@ -52,7 +52,6 @@ public class MenuTests : SceneTest
 		return AudioSource.played[AudioSource.played.Count - 1];
 	}
 
-	// Job 1
 	[Fact]
 	public void RestartBringsBackPlayerTasksChestsAndInventories()
 	{
@@ -91,7 +90,6 @@ public class MenuTests : SceneTest
 		Assert.Equal(attack, gm.playerATKMax);
 	}
 
-	// Job 2, issue 3
 	[Fact]
 	public void RussianRebuildsMenuJournalTasksAndInventoryTextsAndIsKept()
 	{
@@ -130,7 +128,6 @@ public class MenuTests : SceneTest
 		Assert.Equal("Инструктаж", Text("Task 0/Name"));
 	}
 
-	// Job 3
 	[Fact]
 	public void LookSetsGenderAndRaceOnTheHero()
 	{
@@ -159,7 +156,6 @@ public class MenuTests : SceneTest
 		Assert.Null(gm.underwearSpriteRenderer.sprite);
 	}
 
-	// Job 4
 	[Fact]
 	public void FirstReligionRaisesLuckAndEachOpensItsTab()
 	{
@@ -184,7 +180,6 @@ public class MenuTests : SceneTest
 		Assert.Equal("Luck: 6", gm.textStatLuck.text);
 	}
 
-	// Job 5
 	[Fact]
 	public void ClassesUnlockAsQuestsFinish()
 	{
@@ -225,11 +220,11 @@ public class MenuTests : SceneTest
 		Assert.False(Find("New Content Popup/Panel").activeSelf);
 	}
 
-	// Job 6
 	[Fact]
 	public void FirstTimeFlowLeadsFromLanguageToClassThenOpensTheMenu()
 	{
 		Start();
+		Assert.True(System.IO.File.Exists(System.IO.Path.Combine(saveFolder, "playerData.save")));
 		Assert.True(Find("Localization Popup/Panel").activeInHierarchy);
 		Assert.False(gm.UICore.activeSelf || gm.UIChests.activeSelf || gm.UIBottomBar.activeSelf);
 		Assert.False(Find("Localization Popup/Panel/Accept").activeSelf);
@@ -260,7 +255,6 @@ public class MenuTests : SceneTest
 		Assert.True(ctx.tasksManager.tasksNotify.activeSelf);
 	}
 
-	// Job 7
 	[Fact]
 	public void AttributePointsAreSpentAndResetForFiveGems()
 	{
@@ -296,7 +290,6 @@ public class MenuTests : SceneTest
 		Assert.Equal(7, gm.playerLuck);
 	}
 
-	// Job 8
 	[Fact]
 	public void JournalFlipsUnlockedPagesAndShowsTheArtifactTooltip()
 	{
@@ -333,7 +326,6 @@ public class MenuTests : SceneTest
 		Assert.Equal(1, gm.journalPage);
 	}
 
-	// Job 9
 	[Fact]
 	public void FinishedTaskPaysItsRewardAndTheListScrollsToTheNextReady()
 	{
@@ -362,7 +354,6 @@ public class MenuTests : SceneTest
 		Assert.False(ctx.tasksManager.tasksNotify.activeSelf);
 	}
 
-	// Job 10
 	[Fact]
 	public void ChestIsIdentifiedIntoItsInventoryOrReforgedOrSold()
 	{
@@ -406,7 +397,6 @@ public class MenuTests : SceneTest
 		Assert.Empty(ctx.inventories[2].items);
 	}
 
-	// Job 11
 	[Fact]
 	public void InventoryItemIsEquippedBoostedEnchantedUnequippedAndSold()
 	{
@@ -466,7 +456,7 @@ public class MenuTests : SceneTest
 		Assert.True(Find("Inventory Page").activeSelf);
 	}
 
-	// Job 12: the settings page and the one within a run.
+	// The settings page and the one within a run.
 	[Fact]
 	public void SettingsKeepVolumesAndTheTooltipChoiceAndExitSaves()
 	{
@@ -509,7 +499,7 @@ public class MenuTests : SceneTest
 		Assert.Equal(20f, gm.volumeMusic);
 	}
 
-	// Job 12: pages, tabs, popups, cursor, camera.
+	// Pages, tabs, popups, cursor, camera.
 	[Fact]
 	public void PagesTabsCursorAndCameraFollowThePlayer()
 	{
