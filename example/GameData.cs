@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Text.Json;
 using UnityEngine;
 
@@ -17,150 +18,29 @@ public partial class SceneContext
 	public CellContentNoteScriptableObject[] notes;
 	public CellContentShrineScriptableObject[] shrines;
 	public CellContentAreaEffectScriptableObject[] areaEffects;
-	public AdventureData[] adventures;
-}
-
-// One adventure's inspector values for its AdventureStarter. The plain fields carry the starter's
-// own names, so that JsonUtility copies them across; the content arrays are the resolved assets.
-[Serializable]
-public class AdventureData
-{
-	public string questName;
-	public string questDescription;
-	public string quest0Name;
-	public string quest1Name;
-	public string quest0Summary;
-	public string quest1Summary;
-	public string stringArtifactName;
-	public string stringArtifactEffect;
-	public int tier;
-	public int startingFloor;
-	public int bossFloor;
-	public int normalFloor;
-	public int hardFloor;
-	public int healthContentChance1;
-	public int healthContentChance2;
-	public int manaContentChance1;
-	public int manaContentChance2;
-	public int coinsContentChance1;
-	public int coinsContentChance2;
-	public int gemsContentChance1;
-	public int gemsContentChance2;
-
-	// Assets are not serialized: the data file names them, and Load resolves the names.
-	[NonSerialized] public CellContentEnemyScriptableObject[] contentEnemies1;
-	[NonSerialized] public CellContentEnemyScriptableObject[] contentEnemies2;
-	[NonSerialized] public CellContentEnemyScriptableObject[] contentEnemies3;
-	[NonSerialized] public CellContentEventScriptableObject[] contentEvents;
-	[NonSerialized] public CellContentTrapScriptableObject[] contentTraps;
-	[NonSerialized] public CellContentNoteScriptableObject[] contentNotes;
-	[NonSerialized] public CellContentShrineScriptableObject[] contentShrines;
-	[NonSerialized] public InventoryItemSkillScriptableObject[] contentSkills;
-	[NonSerialized] public CellContentAreaEffectScriptableObject[] contentAreaEffects;
-	[NonSerialized] public CellContentEnemyScriptableObject bossReference;
-
-	public void ApplyTo(AdventureStarter starter)
-	{
-		JsonUtility.FromJsonOverwrite(JsonUtility.ToJson(this), starter);
-		starter.contentEnemies1 = contentEnemies1;
-		starter.contentEnemies2 = contentEnemies2;
-		starter.contentEnemies3 = contentEnemies3;
-		starter.contentEvents = contentEvents;
-		starter.contentTraps = contentTraps;
-		starter.contentNotes = contentNotes;
-		starter.contentShrines = contentShrines;
-		starter.contentSkills = contentSkills;
-		starter.contentAreaEffects = contentAreaEffects;
-		starter.bossReference = bossReference;
-	}
 }
 
 public static class GameData
 {
-	// The name lists of one adventure's entry in Adventures.json.
-	[Serializable]
-	class AdventureContentNames
-	{
-		public string[] contentEnemies1;
-		public string[] contentEnemies2;
-		public string[] contentEnemies3;
-		public string[] contentEvents;
-		public string[] contentTraps;
-		public string[] contentNotes;
-		public string[] contentShrines;
-		public string[] contentSkills;
-		public string[] contentAreaEffects;
-		public string bossReference;
-	}
-
 	public static void Load(SceneContext ctx)
 	{
+		// Tasks.json goes by task id, as TasksManager indexes its arrays by it.
 		ctx.tasks = LoadAssets<TaskScriptableObject>("Tasks").ToArray();
-		// TasksManager indexes its arrays by task id.
-		Array.Sort(ctx.tasks, (a, b) => a.taskId.CompareTo(b.taskId));
-
 		ctx.items = LoadAssets<InventoryItemScriptableObject>("Items");
-		for (int i = 0; i < ctx.items.Count; i++)
-		{
-			ctx.items[i].itemSpriteMale = new Sprite();
-			ctx.items[i].itemSpriteFemale = new Sprite();
-			ctx.items[i].itemIconSprite = new Sprite();
-		}
-
-		// GameManager reads allSkills[id - 1], so the list goes by reference id.
+		// Skills.json goes by reference id, as GameManager reads allSkills[id - 1].
 		ctx.spells = LoadAssets<InventoryItemSkillScriptableObject>("Skills");
-		ctx.spells.Sort((a, b) => a.skillReferenceID.CompareTo(b.skillReferenceID));
-		for (int i = 0; i < ctx.spells.Count; i++)
-		{
-			ctx.spells[i].skillSprite = new Sprite();
-			ctx.spells[i].skillIconSprite = new Sprite();
-		}
-
-		// One class skill per class, at the class id.
+		// ClassSkills.json goes by skill type, one per class at the class id.
 		ctx.classSkills = LoadAssets<ClassSkillScriptableObject>("ClassSkills").ToArray();
-		Array.Sort(ctx.classSkills, (a, b) => a.skillType.CompareTo(b.skillType));
-		for (int i = 0; i < ctx.classSkills.Length; i++)
-		{
-			ctx.classSkills[i].skillSprite = new Sprite();
-		}
-
 		ctx.enemies = LoadAssets<CellContentEnemyScriptableObject>("Enemies").ToArray();
-		for (int i = 0; i < ctx.enemies.Length; i++)
-		{
-			ctx.enemies[i].enemySprite = new Sprite();
-			ctx.enemies[i].questItemSprite = new Sprite();
-		}
-
 		ctx.events = LoadAssets<CellContentEventScriptableObject>("Events").ToArray();
-		for (int i = 0; i < ctx.events.Length; i++)
-		{
-			ctx.events[i].eventContentSprite = new Sprite();
-		}
-
 		ctx.traps = LoadAssets<CellContentTrapScriptableObject>("Traps").ToArray();
-		for (int i = 0; i < ctx.traps.Length; i++)
-		{
-			ctx.traps[i].trapCellContentSprite = new Sprite();
-		}
-
 		ctx.notes = LoadAssets<CellContentNoteScriptableObject>("Notes").ToArray();
-
 		ctx.shrines = LoadAssets<CellContentShrineScriptableObject>("Shrines").ToArray();
-		for (int i = 0; i < ctx.shrines.Length; i++)
-		{
-			ctx.shrines[i].shrineCellContentSprite = new Sprite();
-		}
-
 		ctx.areaEffects = LoadAssets<CellContentAreaEffectScriptableObject>("AreaEffects").ToArray();
-		for (int i = 0; i < ctx.areaEffects.Length; i++)
-		{
-			ctx.areaEffects[i].areaSprite = new Sprite();
-		}
-
-		LoadAdventures(ctx);
 	}
 
-	// Every element of the file's "items" array becomes one asset named by its "name".
+	// Every element of the file's "items" array becomes one asset named by its "name". The art is
+	// not loaded, so each sprite field gets a blank sprite.
 	static List<T> LoadAssets<T>(string kind) where T : ScriptableObject
 	{
 		List<T> assets = new List<T>();
@@ -171,59 +51,61 @@ public static class GameData
 				T asset = ScriptableObject.CreateInstance<T>();
 				JsonUtility.FromJsonOverwrite(element.GetRawText(), asset);
 				asset.name = element.GetProperty("name").GetString();
+				foreach (FieldInfo field in typeof(T).GetFields())
+				{
+					if (field.FieldType == typeof(Sprite))
+					{
+						field.SetValue(asset, new Sprite());
+					}
+				}
 				assets.Add(asset);
 			}
 		}
 		return assets;
 	}
 
-	static void LoadAdventures(SceneContext ctx)
+	// The starter at index takes the inspector values of the entry at index in Adventures.json,
+	// which goes by tier, as the starters are indexed by tier - 1. JsonUtility copies the plain
+	// fields and leaves out the assets, which the entry names and are resolved here.
+	public static void LoadAdventure(SceneContext ctx, int index, AdventureStarter starter)
 	{
-		List<AdventureData> adventures = new List<AdventureData>();
 		using (JsonDocument document = JsonDocument.Parse(Resources.Load<TextAsset>("Data/Adventures").text))
 		{
-			foreach (JsonElement element in document.RootElement.GetProperty("items").EnumerateArray())
-			{
-				AdventureData adventure = new AdventureData();
-				JsonUtility.FromJsonOverwrite(element.GetRawText(), adventure);
-				AdventureContentNames names = new AdventureContentNames();
-				JsonUtility.FromJsonOverwrite(element.GetRawText(), names);
-				adventure.contentEnemies1 = Find(ctx.enemies, names.contentEnemies1);
-				adventure.contentEnemies2 = Find(ctx.enemies, names.contentEnemies2);
-				adventure.contentEnemies3 = Find(ctx.enemies, names.contentEnemies3);
-				adventure.contentEvents = Find(ctx.events, names.contentEvents);
-				adventure.contentTraps = Find(ctx.traps, names.contentTraps);
-				adventure.contentNotes = Find(ctx.notes, names.contentNotes);
-				adventure.contentShrines = Find(ctx.shrines, names.contentShrines);
-				adventure.contentSkills = Find(ctx.spells.ToArray(), names.contentSkills);
-				adventure.contentAreaEffects = Find(ctx.areaEffects, names.contentAreaEffects);
-				adventure.bossReference = Find(ctx.enemies, new string[] { names.bossReference })[0];
-				adventures.Add(adventure);
-			}
+			JsonElement entry = document.RootElement.GetProperty("items")[index];
+			JsonUtility.FromJsonOverwrite(entry.GetRawText(), starter);
+			starter.contentEnemies1 = Find(ctx.enemies, entry.GetProperty("contentEnemies1"));
+			starter.contentEnemies2 = Find(ctx.enemies, entry.GetProperty("contentEnemies2"));
+			starter.contentEnemies3 = Find(ctx.enemies, entry.GetProperty("contentEnemies3"));
+			starter.contentEvents = Find(ctx.events, entry.GetProperty("contentEvents"));
+			starter.contentTraps = Find(ctx.traps, entry.GetProperty("contentTraps"));
+			starter.contentNotes = Find(ctx.notes, entry.GetProperty("contentNotes"));
+			starter.contentShrines = Find(ctx.shrines, entry.GetProperty("contentShrines"));
+			starter.contentSkills = Find(ctx.spells, entry.GetProperty("contentSkills"));
+			starter.contentAreaEffects = Find(ctx.areaEffects, entry.GetProperty("contentAreaEffects"));
+			starter.bossReference = Find(ctx.enemies, entry.GetProperty("bossReference").GetString());
 		}
-		// The starters are indexed by tier - 1.
-		adventures.Sort((a, b) => a.tier.CompareTo(b.tier));
-		ctx.adventures = adventures.ToArray();
+	}
+
+	static T[] Find<T>(IList<T> assets, JsonElement names) where T : ScriptableObject
+	{
+		T[] found = new T[names.GetArrayLength()];
+		for (int i = 0; i < found.Length; i++)
+		{
+			found[i] = Find(assets, names[i].GetString());
+		}
+		return found;
 	}
 
 	// A name that no asset carries is a slip in the data files, so it stops the load.
-	static T[] Find<T>(T[] assets, string[] names) where T : ScriptableObject
+	static T Find<T>(IList<T> assets, string name) where T : ScriptableObject
 	{
-		T[] found = new T[names.Length];
-		for (int i = 0; i < names.Length; i++)
+		for (int i = 0; i < assets.Count; i++)
 		{
-			for (int j = 0; j < assets.Length; j++)
+			if (assets[i].name == name)
 			{
-				if (assets[j].name == names[i])
-				{
-					found[i] = assets[j];
-				}
-			}
-			if (found[i] == null)
-			{
-				throw new InvalidOperationException("Game data: no asset named " + names[i]);
+				return assets[i];
 			}
 		}
-		return found;
+		throw new InvalidOperationException("Game data: no asset named " + name);
 	}
 }

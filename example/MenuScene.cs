@@ -1091,7 +1091,7 @@ public static class MenuScene
 			HoverCursor(pageObject, "sword", ctx.cursorManager);
 			NewLabel(pageObject.transform, "Start", "menu_button_start_adventure");
 			AdventureStarter starter = pageObject.AddComponent<AdventureStarter>();
-			ctx.adventures[index].ApplyTo(starter);
+			GameData.LoadAdventure(ctx, index, starter);
 			starter.cellsManager = ctx.cellsManager;
 			starter.gameManager = gm;
 			starter.cellBottomSprite = NewSprites(4);
