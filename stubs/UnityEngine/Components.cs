@@ -1,6 +1,6 @@
 // Stand-in for the engine's renderers, colliders, camera, sound, particles and animation: each one
-// keeps what the game sets and reads (sprite, colour, sorting order, material floats, playing or
-// stopped...) and draws or plays nothing.
+// keeps what the game sets and reads (sprite, colour, sorting order, playing or stopped...) and
+// draws or plays nothing.
 using System;
 using System.Collections.Generic;
 
@@ -14,17 +14,12 @@ namespace UnityEngine
 
 	public class Sprite : Object { }
 
+	// No shader runs here and nothing reads a material's values back, so a value set is dropped.
 	public class Material : Object
 	{
-		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 		public Material() { }
-		public Material(Material source)
-		{
-			name = source.name;
-			foreach (KeyValuePair<string, float> pair in source.floats) floats[pair.Key] = pair.Value;
-		}
-		public void SetFloat(string property, float value) { floats[property] = value; }
-		public float GetFloat(string property) { return floats.TryGetValue(property, out float v) ? v : 0f; }
+		public Material(Material source) { name = source.name; }
+		public void SetFloat(string property, float value) { }
 	}
 
 	public class Renderer : Component
@@ -94,7 +89,6 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1f;
 		public bool loop;
 		public bool isPlaying;
 		// Every clip started here, newest last: there is no speaker, so this is what was heard.
@@ -111,11 +105,10 @@ namespace UnityEngine
 
 	public class ParticleSystem : Component
 	{
-		public bool isPlaying;
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
-		public void Stop(bool withChildren) { Stop(); }
-		public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior) { Stop(); }
+		// Nothing is drawn and nothing asks whether particles play: starting and stopping change nothing.
+		public void Play() { }
+		public void Stop() { }
+		public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior) { }
 	}
 }
 

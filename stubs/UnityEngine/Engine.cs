@@ -195,7 +195,7 @@ namespace UnityEngine
 
 		// Instantiate: copies the whole hierarchy; references that point inside it are pointed at
 		// the copies, references outside it (other objects, assets) are kept.
-		internal static Object Clone(Object original, Transform parent)
+		internal static Object Clone(Object original)
 		{
 			if (original is ScriptableObject so)
 			{
@@ -214,9 +214,7 @@ namespace UnityEngine
 				if (pair.Key is Component from && !(from is Transform)) CopyFields(from, pair.Value, map);
 			}
 			rootCopy.activeSelfValue = false;
-			rootCopy.transform.parentValue = parent;
-			if (parent != null) parent.children.Add(rootCopy.transform);
-			rootCopy.transform.localPosition = source.transform.position - (parent == null ? Vector3.zero : parent.position);
+			rootCopy.transform.localPosition = source.transform.position;
 			if (source.activeSelf) rootCopy.SetActive(true);
 			return original is Component ? (Object)map[original] : rootCopy;
 		}
@@ -249,7 +247,8 @@ namespace UnityEngine
 		internal static bool IsSerialized(FieldInfo f)
 		{
 			if (f.IsStatic || f.IsInitOnly || f.IsLiteral || f.IsNotSerialized) return false;
-			return f.IsPublic || f.GetCustomAttribute<SerializeField>() != null;
+			// No script marks a private field to be kept, so the public ones are all there is.
+			return f.IsPublic;
 		}
 
 		static void CopyFields(object from, object to, Dictionary<object, object> map)

@@ -1,6 +1,6 @@
-// Stand-in for the engine's JsonUtility, with its rules: public fields and [SerializeField] fields
-// of [Serializable] types, arrays and List<T>, enums as numbers; no properties or dictionaries;
-// engine objects are left out. Text that is not JSON throws ArgumentException.
+// Stand-in for the engine's JsonUtility, with its rules: public fields of [Serializable] types,
+// arrays and List<T>, enums as numbers; no properties or dictionaries; engine objects are left out.
+// Text that is not JSON throws ArgumentException.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -30,7 +30,6 @@ namespace UnityEngine
 		public static T FromJson<T>(string json) { return (T)FromJson(json, typeof(T)); }
 		public static object FromJson(string json, Type type)
 		{
-			if (typeof(Object).IsAssignableFrom(type)) throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
 			object obj = Activator.CreateInstance(type, true);
 			FromJsonOverwrite(json, obj);
 			return obj;
@@ -46,11 +45,11 @@ namespace UnityEngine
 			}
 			catch (JsonException e)
 			{
-				throw new ArgumentException("JSON parse error: " + e.Message);
+				throw new ArgumentException("This text is not JSON: " + e.Message);
 			}
 			using (doc)
 			{
-				if (doc.RootElement.ValueKind != JsonValueKind.Object) throw new ArgumentException("JSON must represent an object type.");
+				if (doc.RootElement.ValueKind != JsonValueKind.Object) throw new ArgumentException("This JSON is not an object, so it has no fields to read.");
 				ReadObject(doc.RootElement, objectToOverwrite);
 			}
 		}

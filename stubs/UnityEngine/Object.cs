@@ -33,10 +33,8 @@ namespace UnityEngine
 		public static implicit operator bool(Object o) { return !IsNull(o); }
 
 		public static void Destroy(Object obj) { Engine.Destroy(obj); }
-		public static void Destroy(Object obj, float delay) { Engine.Destroy(obj); }
 
-		public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Engine.Clone(original, parent); }
+		public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original); }
 	}
 
 	public sealed class GameObject : Object
@@ -102,42 +100,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
-		public T[] GetComponents<T>()
-		{
-			List<T> list = new List<T>();
-			foreach (Component c in components)
-			{
-				if (!c.destroyed && c is T t) list.Add(t);
-			}
-			return list.ToArray();
-		}
-		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-		public T GetComponentInChildren<T>(bool includeInactive)
-		{
-			if (!includeInactive && !activeInHierarchy) return default(T);
-			T c = GetComponent<T>();
-			if (c != null) return c;
-			foreach (Transform child in transform.children)
-			{
-				T found = child.gameObject.GetComponentInChildren<T>(includeInactive);
-				if (found != null) return found;
-			}
-			return default(T);
-		}
-		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive)
-		{
-			List<T> list = new List<T>();
-			Collect(this, includeInactive, list);
-			return list.ToArray();
-		}
-		static void Collect<T>(GameObject go, bool includeInactive, List<T> list)
-		{
-			if (!includeInactive && !go.activeInHierarchy) return;
-			list.AddRange(go.GetComponents<T>());
-			foreach (Transform child in go.transform.children) Collect(child.gameObject, includeInactive, list);
-		}
 		public T GetComponentInParent<T>()
 		{
 			for (Transform t = transform; t != null; t = t.parent)
@@ -171,19 +133,8 @@ namespace UnityEngine
 	{
 		internal GameObject gameObjectValue;
 		public GameObject gameObject { get { return gameObjectValue; } }
-		// A component is named by its object.
-		public override string name { get { return gameObjectValue.name; } set { gameObjectValue.name = value; } }
 		public Transform transform { get { return gameObjectValue.transform; } }
-		public string tag { get { return gameObjectValue.tag; } set { gameObjectValue.tag = value; } }
 		public T GetComponent<T>() { return gameObjectValue.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return gameObjectValue.GetComponent(type); }
-		public bool TryGetComponent<T>(out T component) { return gameObjectValue.TryGetComponent(out component); }
-		public T[] GetComponents<T>() { return gameObjectValue.GetComponents<T>(); }
-		public T GetComponentInChildren<T>() { return gameObjectValue.GetComponentInChildren<T>(); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return gameObjectValue.GetComponentInChildren<T>(includeInactive); }
-		public T[] GetComponentsInChildren<T>() { return gameObjectValue.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObjectValue.GetComponentsInChildren<T>(includeInactive); }
-		public T GetComponentInParent<T>() { return gameObjectValue.GetComponentInParent<T>(); }
 	}
 
 	public class Transform : Component, IEnumerable
@@ -192,7 +143,7 @@ namespace UnityEngine
 		internal readonly List<Transform> children = new List<Transform>();
 		public Vector3 localPosition;
 
-		public Transform parent { get { return parentValue; } set { SetParent(value); } }
+		public Transform parent { get { return parentValue; } }
 
 		// Positions add up along the hierarchy; there is no rotation or scale.
 		public Vector3 position
@@ -201,7 +152,6 @@ namespace UnityEngine
 			set { localPosition = parentValue == null ? value : value - parentValue.position; }
 		}
 
-		public void SetParent(Transform newParent) { SetParent(newParent, true); }
 		public void SetParent(Transform newParent, bool worldPositionStays)
 		{
 			Vector3 world = position;

@@ -88,7 +88,6 @@ namespace UnityEngine
 	public static class Cursor
 	{
 		public static Texture2D current;
-		public static bool visible = true;
 		public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode mode) { current = texture; }
 	}
 
@@ -151,16 +150,12 @@ namespace UnityEngine
 	}
 
 	// There is no network here: a request finishes at once with an error.
-	public class WWW : IDisposable
+	public class WWW
 	{
-		public string url;
 		public string error = "no network";
-		public string text = "";
-		public WWW(string url) { this.url = url; }
-		public void Dispose() { }
+		public WWW(string url) { }
 	}
 
-	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
 	public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
 	[AttributeUsage(AttributeTargets.Field)]
