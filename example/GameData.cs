@@ -18,6 +18,8 @@ public partial class SceneContext
 	public CellContentNoteScriptableObject[] notes;
 	public CellContentShrineScriptableObject[] shrines;
 	public CellContentAreaEffectScriptableObject[] areaEffects;
+	// The entries of Adventures.json, which goes by tier, as the starters are indexed by tier - 1.
+	public JsonElement adventures;
 }
 
 public static class GameData
@@ -37,6 +39,10 @@ public static class GameData
 		ctx.notes = LoadAssets<CellContentNoteScriptableObject>("Notes").ToArray();
 		ctx.shrines = LoadAssets<CellContentShrineScriptableObject>("Shrines").ToArray();
 		ctx.areaEffects = LoadAssets<CellContentAreaEffectScriptableObject>("AreaEffects").ToArray();
+		using (JsonDocument document = JsonDocument.Parse(Resources.Load<TextAsset>("Data/Adventures").text))
+		{
+			ctx.adventures = document.RootElement.GetProperty("items").Clone();
+		}
 	}
 
 	// Every element of the file's "items" array becomes one asset named by its "name". The art is
@@ -64,26 +70,22 @@ public static class GameData
 		return assets;
 	}
 
-	// The starter at index takes the inspector values of the entry at index in Adventures.json,
-	// which goes by tier, as the starters are indexed by tier - 1. JsonUtility copies the plain
-	// fields and leaves out the assets, which the entry names and are resolved here.
+	// The starter at index takes the inspector values of the adventure entry at index. JsonUtility
+	// copies the plain fields and leaves out the assets, which the entry names and are resolved here.
 	public static void LoadAdventure(SceneContext ctx, int index, AdventureStarter starter)
 	{
-		using (JsonDocument document = JsonDocument.Parse(Resources.Load<TextAsset>("Data/Adventures").text))
-		{
-			JsonElement entry = document.RootElement.GetProperty("items")[index];
-			JsonUtility.FromJsonOverwrite(entry.GetRawText(), starter);
-			starter.contentEnemies1 = Find(ctx.enemies, entry.GetProperty("contentEnemies1"));
-			starter.contentEnemies2 = Find(ctx.enemies, entry.GetProperty("contentEnemies2"));
-			starter.contentEnemies3 = Find(ctx.enemies, entry.GetProperty("contentEnemies3"));
-			starter.contentEvents = Find(ctx.events, entry.GetProperty("contentEvents"));
-			starter.contentTraps = Find(ctx.traps, entry.GetProperty("contentTraps"));
-			starter.contentNotes = Find(ctx.notes, entry.GetProperty("contentNotes"));
-			starter.contentShrines = Find(ctx.shrines, entry.GetProperty("contentShrines"));
-			starter.contentSkills = Find(ctx.spells, entry.GetProperty("contentSkills"));
-			starter.contentAreaEffects = Find(ctx.areaEffects, entry.GetProperty("contentAreaEffects"));
-			starter.bossReference = Find(ctx.enemies, entry.GetProperty("bossReference").GetString());
-		}
+		JsonElement entry = ctx.adventures[index];
+		JsonUtility.FromJsonOverwrite(entry.GetRawText(), starter);
+		starter.contentEnemies1 = Find(ctx.enemies, entry.GetProperty("contentEnemies1"));
+		starter.contentEnemies2 = Find(ctx.enemies, entry.GetProperty("contentEnemies2"));
+		starter.contentEnemies3 = Find(ctx.enemies, entry.GetProperty("contentEnemies3"));
+		starter.contentEvents = Find(ctx.events, entry.GetProperty("contentEvents"));
+		starter.contentTraps = Find(ctx.traps, entry.GetProperty("contentTraps"));
+		starter.contentNotes = Find(ctx.notes, entry.GetProperty("contentNotes"));
+		starter.contentShrines = Find(ctx.shrines, entry.GetProperty("contentShrines"));
+		starter.contentSkills = Find(ctx.spells, entry.GetProperty("contentSkills"));
+		starter.contentAreaEffects = Find(ctx.areaEffects, entry.GetProperty("contentAreaEffects"));
+		starter.bossReference = Find(ctx.enemies, entry.GetProperty("bossReference").GetString());
 	}
 
 	static T[] Find<T>(IList<T> assets, JsonElement names) where T : ScriptableObject
