@@ -564,7 +564,7 @@ public class CellContentEnemy : MonoBehaviour {
 
     public void GotHitByWarlockSkill(){
         // The class 5 targeted skill only marks the enemy and moves the shared mark effect onto
-        // it. The extra heal happens in Win.
+        // it. The mark drains the enemy to heal the hero on each move the hero makes.
         if(cellsManager.gameManager.playerClassId == 5 && classSkillCard.isWaitingForTarget){
             isMarkedByWarlock = true;
             cellsManager.soundManager.PlaySFX(79);

@@ -42,8 +42,8 @@ public class CellContentKey : MonoBehaviour
     }
 
     /// <summary>
-    /// The exit search runs only inside an open AreaEffect cell, so with no open AreaEffect cell on
-    /// the board a tap does nothing at all.
+    /// An open Key-subtype UntilAllCardsOpen effect with its counter above 0 blocks the key;
+    /// otherwise the exit search runs once, however many AreaEffect cells are open.
     /// </summary>
     public void TryToUseKey()
     {
@@ -60,32 +60,31 @@ public class CellContentKey : MonoBehaviour
                     cellsManager.ShowCombatText(Assets.SimpleLocalization.LocalizationManager.Localize("gameplay_spell_blocked"), this.transform.position + new Vector3(0f, 0.5f, 0f), new Color32(251, 243, 217, 255));
                     cellsManager.soundManager.PlaySFX(32);
                     PlayCardShakeAnimation();
-                } else
-                {
-                    // Every exit cell is visited, so a board with several exits can both unlock
-                    // one and shake for another in a single tap.
-                    for (int d = 0; d < allCells.Length; d++)
-                    {
-                        if (allCells[d].isOpen == true && allCells[d].cellContentType == Cell.contentType.Exit)
-                        {
-                            cellsManager.soundManager.PlaySFX(33);
-                            cellsManager.vfxManager.StopCertainOneShotVFX(12);
-                            cellsManager.cursorManager.ResetCursor();
-                            allCells[d].cellContentExit.GetComponent<CellContentExit>().Unlock();
-                            cellsManager.vfxManager.PlayOneShotVFX(this.transform.position, 53);
-                            // The cell is emptied before the card is deactivated, so the board no
-                            // longer reports key content for it.
-                            parentCell.TransformCellToEmpty();
-                            this.gameObject.SetActive(false);
-                        }
-                        else if (allCells[d].isOpen == false && allCells[d].cellContentType == Cell.contentType.Exit)
-                        {
-                            cellsManager.ShowCombatText(Assets.SimpleLocalization.LocalizationManager.Localize("combat_text_key"), this.transform.position + new Vector3(0f, 0.5f, 0f), new Color32(251, 243, 217, 255));
-                            cellsManager.soundManager.PlaySFX(32);
-                            PlayCardShakeAnimation();
-                        }
-                    }
+                    return;
                 }
+            }
+        }
+        // Every exit cell is visited, so a board with several exits can both unlock
+        // one and shake for another in a single tap.
+        for (int d = 0; d < allCells.Length; d++)
+        {
+            if (allCells[d].isOpen == true && allCells[d].cellContentType == Cell.contentType.Exit)
+            {
+                cellsManager.soundManager.PlaySFX(33);
+                cellsManager.vfxManager.StopCertainOneShotVFX(12);
+                cellsManager.cursorManager.ResetCursor();
+                allCells[d].cellContentExit.GetComponent<CellContentExit>().Unlock();
+                cellsManager.vfxManager.PlayOneShotVFX(this.transform.position, 53);
+                // The cell is emptied before the card is deactivated, so the board no
+                // longer reports key content for it.
+                parentCell.TransformCellToEmpty();
+                this.gameObject.SetActive(false);
+            }
+            else if (allCells[d].isOpen == false && allCells[d].cellContentType == Cell.contentType.Exit)
+            {
+                cellsManager.ShowCombatText(Assets.SimpleLocalization.LocalizationManager.Localize("combat_text_key"), this.transform.position + new Vector3(0f, 0.5f, 0f), new Color32(251, 243, 217, 255));
+                cellsManager.soundManager.PlaySFX(32);
+                PlayCardShakeAnimation();
             }
         }
     }

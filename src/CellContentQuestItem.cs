@@ -43,7 +43,7 @@ public class CellContentQuestItem : MonoBehaviour
 
     /// <summary>
     /// Same gating as the key: an open Key-subtype UntilAllCardsOpen effect with a counter above 0
-    /// blocks use, and nothing happens at all when no AreaEffect cell is open.
+    /// blocks use; otherwise the exit search runs once.
     /// </summary>
     public void TryToUseQuestItem()
     {
@@ -58,34 +58,32 @@ public class CellContentQuestItem : MonoBehaviour
                     cellsManager.ShowCombatText(Assets.SimpleLocalization.LocalizationManager.Localize("gameplay_spell_blocked"), this.transform.position + new Vector3(0f, 0.5f, 0f), new Color32(251, 243, 217, 255));
                     cellsManager.soundManager.PlaySFX(32);
                     PlayCardShakeAnimation();
+                    return;
                 }
-                else
-                {
-                    for (int d = 0; d < allCells.Length; d++)
-                    {
-                        if (allCells[d].isOpen == true && allCells[d].cellContentType == Cell.contentType.Exit)
-                        {
-                            cellsManager.soundManager.PlaySFX(17);
-                            cellsManager.vfxManager.StopCertainOneShotVFX(47);
-                            cellsManager.cursorManager.ResetCursor();
-                            cellsManager.ShowArtifactFade();
-                            allCells[d].cellContentExit.GetComponent<CellContentExit>().Unlock();
-                            // The quest status is updated after the exit unlocks, and the
-                            // adventure UI is refreshed right after it to show the new status.
-                            gameManager.UpdateOptionalQuestsStatus(questItemTier);
-                            cellsManager.UpdateAdventureUI();
-                            cellsManager.vfxManager.PlayOneShotVFX(this.transform.position, 54);
-                            parentCell.TransformCellToEmpty();
-                            this.gameObject.SetActive(false);
-                        }
-                        else if (allCells[d].isOpen == false && allCells[d].cellContentType == Cell.contentType.Exit)
-                        {
-                            cellsManager.ShowCombatText(Assets.SimpleLocalization.LocalizationManager.Localize("combat_text_key"), this.transform.position + new Vector3(0f, 0.5f, 0f), new Color32(251, 243, 217, 255));
-                            cellsManager.soundManager.PlaySFX(32);
-                            PlayCardShakeAnimation();
-                        }
-                    }
-                }
+            }
+        }
+        for (int d = 0; d < allCells.Length; d++)
+        {
+            if (allCells[d].isOpen == true && allCells[d].cellContentType == Cell.contentType.Exit)
+            {
+                cellsManager.soundManager.PlaySFX(17);
+                cellsManager.vfxManager.StopCertainOneShotVFX(47);
+                cellsManager.cursorManager.ResetCursor();
+                cellsManager.ShowArtifactFade();
+                allCells[d].cellContentExit.GetComponent<CellContentExit>().Unlock();
+                // The quest status is updated after the exit unlocks, and the
+                // adventure UI is refreshed right after it to show the new status.
+                gameManager.UpdateOptionalQuestsStatus(questItemTier);
+                cellsManager.UpdateAdventureUI();
+                cellsManager.vfxManager.PlayOneShotVFX(this.transform.position, 54);
+                parentCell.TransformCellToEmpty();
+                this.gameObject.SetActive(false);
+            }
+            else if (allCells[d].isOpen == false && allCells[d].cellContentType == Cell.contentType.Exit)
+            {
+                cellsManager.ShowCombatText(Assets.SimpleLocalization.LocalizationManager.Localize("combat_text_key"), this.transform.position + new Vector3(0f, 0.5f, 0f), new Color32(251, 243, 217, 255));
+                cellsManager.soundManager.PlaySFX(32);
+                PlayCardShakeAnimation();
             }
         }
     }

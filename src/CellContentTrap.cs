@@ -628,9 +628,9 @@ public class CellContentTrap : MonoBehaviour
 
 
             }
-
-            RemoveCellContentTrap();
         }
+
+        RemoveCellContentTrap();
     }
 
     public void DeactivateEnemyAttackAssistTrap()

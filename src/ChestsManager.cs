@@ -75,8 +75,7 @@ public class ChestsManager : MonoBehaviour {
 
     /// <summary>
     /// Fills the first empty slot with a random-type chest whose rarity comes from the run score.
-    /// AllChestSlotsBusy is called once for each occupied slot passed before an empty one is found,
-    /// and also when none is free.
+    /// AllChestSlotsBusy is called once, from the last slot, when none is free.
     /// </summary>
     public void AddChest(int tier, int score, CellsManager cellsManager) {
         for (int i = 0; i < chests.Count; i++) {
@@ -135,7 +134,7 @@ public class ChestsManager : MonoBehaviour {
                 SaveData();
                 break;
             } else {
-                if (chests[i].chestTier != 0) {
+                if (chests[i].chestTier != 0 && i == chests.Count - 1) {
                     cellsManager.AllChestSlotsBusy();
                     continue;
                 }

@@ -346,12 +346,12 @@ public class ClassSkill : MonoBehaviour
     
     /// <summary>
     /// Reveals closed enemies carrying a key or bosses, and marks open keys, quest items and
-    /// enemies. ActivateCooldown runs for each match, which restarts it from skillCooldown each
-    /// time, so several matches still give one cooldown.
+    /// enemies. ActivateCooldown runs once after the search when anything matched.
     /// </summary>
     public void UseRogueSkill()
     {
         // First try revealing keys.
+        bool isKeyFound = false;
         for (int i = 0; i < cellsManager.allCells.Length; i++)
         {
             // Closed Key.
@@ -363,7 +363,7 @@ public class ClassSkill : MonoBehaviour
                     cellsManager.soundManager.PlaySFX(75);
                     cellsManager.vfxManager.PlayOneShotVFX(cellsManager.allCells[i].transform.position, 34);
                 
-                    ActivateCooldown();
+                    isKeyFound = true;
                     continue;
                 }
             }
@@ -376,7 +376,7 @@ public class ClassSkill : MonoBehaviour
                     cellsManager.vfxManager.PlayOneShotVFX(cellsManager.allCells[i].transform.position, 34);
                     cellsManager.soundManager.PlaySFX(75);
                 
-                    ActivateCooldown();
+                    isKeyFound = true;
                     continue;
                 }
             }
@@ -389,7 +389,7 @@ public class ClassSkill : MonoBehaviour
                     cellsManager.vfxManager.PlayOneShotVFX(cellsManager.allCells[i].transform.position, 34);
                     cellsManager.soundManager.PlaySFX(75);
                 
-                    ActivateCooldown();
+                    isKeyFound = true;
                     continue;
                 }
             }
@@ -404,6 +404,11 @@ public class ClassSkill : MonoBehaviour
                     PlayCardShakeAnimation();
                 }
             }
+        }
+        // One cooldown for the cast, however many cells matched, so its board penalties apply once.
+        if (isKeyFound)
+        {
+            ActivateCooldown();
         }
     }
     

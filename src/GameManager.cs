@@ -442,7 +442,7 @@ public class GameManager : MonoBehaviour
 	public void DefineCurrentEXPMilestone()
 	{
 		// Milestones are indexed by level minus one, so level 1 needs 100 and level 20 needs
-		// 50000. Level 0 would read index -1 and throw, so this must run after InitializeData has
+		// 25000. Level 0 would read index -1 and throw, so this must run after InitializeData has
 		// raised a fresh save to level 1.
 		if (playerLVL < playerEXPMilestones.Length)
 		{
@@ -1098,8 +1098,8 @@ public class GameManager : MonoBehaviour
 		// At or past the end of the milestone table every further level costs the last entry,
 		// 50000 EXP. This check runs after the first one, so a hero who reaches the last table
 		// level in the first branch can gain a second level in the same call if EXP is still above
-		// the old milestone.
-		if (playerLVL >= playerEXPMilestones.Length && playerEXP > currentEXPMilestone)
+		// 50000.
+		if (playerLVL >= playerEXPMilestones.Length && playerEXP > playerEXPMilestones[20])
 		{
 			soundManager.PlaySFX(21);
 			cellsManager.vfxManager.PlayOneShotVFX(new Vector3(0f, 4f, 0f), 46); //Level Up animation
@@ -1112,8 +1112,8 @@ public class GameManager : MonoBehaviour
 			tasksManager.IncrementTaskProgress(43);
 			tasksManager.IncrementTaskProgress(44);
 		}
-		// The milestone is refreshed only here, after both checks, so both branches compare
-		// against the milestone from before this call.
+		// The milestone is refreshed only here, after both checks; the second branch compares
+		// against the last entry, which is what it subtracts.
 		DefineCurrentEXPMilestone();
 	}
 
@@ -1409,7 +1409,8 @@ public class GameManager : MonoBehaviour
 			System.Runtime.Serialization.Formatters.Binary.BinaryFormatter binaryFormatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
 			// The binder restricts deserialization to PlayerAttributesData.
 			binaryFormatter.Binder = new SaveDataBinder();
-			System.IO.FileStream file = System.IO.File.Open(Application.persistentDataPath + "/playerData.save", System.IO.FileMode.Open);
+			// The stream is closed even when the save cannot be read.
+			using System.IO.FileStream file = System.IO.File.Open(Application.persistentDataPath + "/playerData.save", System.IO.FileMode.Open);
 			PlayerAttributesData data = (PlayerAttributesData)binaryFormatter.Deserialize(file);
 			file.Close();
 

@@ -191,7 +191,8 @@ public class InventoryItemSkill : MonoBehaviour
 
     /// <summary>
     /// Puts the card back in its usable state. The sprite colour and status text are left alone
-    /// while a target is pending, so the green "need target" highlight survives. The two mana UI
+    /// while a target is pending, so the green "need target" highlight survives, and while the card
+    /// is blocked, which also keeps its collider off until ReleaseSkillBlock. The two mana UI
     /// calls then darken or brighten the card to match current mana.
     /// </summary>
     public void ResetCooldown()
@@ -199,12 +200,12 @@ public class InventoryItemSkill : MonoBehaviour
         skillCooldownCurrent = 0;
         cardSkillCooldownSprite.enabled = false;
         textCardCooldown.text = string.Empty;
-        if (!isWaitingForTarget)
+        if (!isWaitingForTarget && !isBlocked)
         {
             cardSkillSprite.color = new Color32(255, 255, 255, 255);
             textCardStatus.text = string.Empty;
         }
-        GetComponent<BoxCollider2D>().enabled = true;
+        GetComponent<BoxCollider2D>().enabled = !isBlocked;
         ActivateNotEnoughManaUI();
         ReleaseNotEnoughManaUI();
     }
@@ -574,8 +575,8 @@ public class InventoryItemSkill : MonoBehaviour
         }
         cellsManager.DecrementPlayerMP(skillManacost);
         cellsManager.UpdateAdventureUI();
-        // A free cast is used up by this cast. The cost is rebuilt from the template using the
-        // class 2 discount only. Class 3's +1 is not re-applied here, unlike CreateSkillCard.
+        // A free cast is used up by this cast. The cost is rebuilt from the template with the
+        // class 2 discount or the class 3 surcharge, as CreateSkillCard sets it.
         if (isNextCastFree)
         {
             isNextCastFree = false;
@@ -591,6 +592,10 @@ public class InventoryItemSkill : MonoBehaviour
                     {
                         skillManacost = referenceSkill.skillManacost;
                     }
+                }
+                else if (cellsManager.gameManager.playerClassId == 3)
+                {
+                    skillManacost = referenceSkill.skillManacost + 1;
                 }
                 else
                 {
@@ -673,8 +678,8 @@ public class InventoryItemSkill : MonoBehaviour
     {
         cellsManager.soundManager.PlaySFX(42);
         cellsManager.vfxManager.PlayOneShotVFX(new Vector3(0f, 4.85f, 0f), 21);
-        // Resets every other card, including blocked ones. The caster's own cooldown is set
-        // afterwards by UseSkill, so it stays on cooldown.
+        // Resets every other card's cooldown; a blocked one stays blocked. The caster's own
+        // cooldown is set afterwards by UseSkill, so it stays on cooldown.
         for (int i = 0; i < otherSkillCards.Length; i++)
         {
             otherSkillCards[i].ResetCooldown();

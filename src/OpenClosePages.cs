@@ -102,11 +102,12 @@ public class OpenClosePages : MonoBehaviour
     /// </summary>
     public void EnableDisableNotify()
     {
-
+        // If no quest matches, the arrow badges stay off.
+        notifyForward.SetActive(false);
+        notifyBackward.SetActive(false);
         for (int i = 0; i < gameManager.questStatus.Length; i++)
         {
 
-            // If no quest matches, the arrow badges keep their previous state.
             if (gameManager.questStatus[i] == 1 && gameManager.tierFloorMax[i] == 0) // If mission is unlocked BUT NOT COMPLETE, then continue.
             {
                 if (i > currentPage)

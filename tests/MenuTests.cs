@@ -593,6 +593,14 @@ public class MenuTests : SceneTest
 		// Nothing spent yet, so a reset would only cost gems.
 		Assert.False(Click("Button Reset Attributes"));
 		Assert.Equal(10, gm.gems);
+		// Level 20 costs 25000 and every level past the table 50000: 60000 at level 20 gives one
+		// level and keeps the other 35000.
+		gm.playerLVL = 20;
+		gm.playerEXP = 0;
+		gm.DefineCurrentEXPMilestone();
+		gm.IncrementExp(60000);
+		Assert.Equal(21, gm.playerLVL);
+		Assert.Equal(35000, gm.playerEXP);
 	}
 
 	[Fact]
