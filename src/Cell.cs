@@ -303,17 +303,17 @@ public class Cell : MonoBehaviour
     /// </summary>
     public void DecrementSkillsCooldowns()
     {
-        bool isWarpactIncrementorOnScreen = false;
+        bool cooldownReverseIsActive = false;
 
         for (int i = 0; i < cellsManager.allCells.Length; i++)
         {
             if (cellsManager.allCells[i].isOpen && cellsManager.allCells[i].cellContentType == contentType.AreaEffect && cellsManager.allCells[i].cellContentAreaEffect.GetComponent<CellContentAreaEffect>().areaType == CellContentAreaEffect.Type.Debuff && cellsManager.allCells[i].cellContentAreaEffect.GetComponent<CellContentAreaEffect>().areaSubtype == CellContentAreaEffect.Subtype.SpellCooldownReverse)
             {
-                isWarpactIncrementorOnScreen = true;
+                cooldownReverseIsActive = true;
             }
         }
 
-        if (!isWarpactIncrementorOnScreen)
+        if (!cooldownReverseIsActive)
         {
             for (int i = 0; i < skillCards.Length; i++)
             {
@@ -321,7 +321,7 @@ public class Cell : MonoBehaviour
             }
         }
 
-        if (isWarpactIncrementorOnScreen)
+        if (cooldownReverseIsActive)
         {
             for (int i = 0; i < skillCards.Length; i++)
             {

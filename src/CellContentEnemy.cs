@@ -146,16 +146,16 @@ public class CellContentEnemy : MonoBehaviour {
 	public void Attack(){
 		int attackSound = 4 + UnityEngine.Random.Range(0, 2);
 		int attackParticles = 0;
-		// Despite its name, this holds the player's damage to the enemy, rolled inclusively
+		// This holds the player's damage to the enemy, rolled inclusively
 		// between playerATKMin and playerATKMax. Random.Range with ints excludes the max, hence
 		// the +1.
-		int enemyATKvalue = UnityEngine.Random.Range(cellsManager.playerATKMin, cellsManager.playerATKMax+1);
+		int playerDamage = UnityEngine.Random.Range(cellsManager.playerATKMin, cellsManager.playerATKMax+1);
 		int randomCritChance = UnityEngine.Random.Range(0, 100);
         // Crit roll. The 0..99 roll is lowered by a fifth of luck, so crit chance 10 with luck 50
         // crits on any roll up to 20. A crit scales damage by playerCriticalDamage percent: 7 at
         // 150 becomes (int)10.5 = 10.
         if(cellsManager.playerCriticalChance >= randomCritChance-(int)(gameManager.playerLuck*0.2)){
-            enemyATKvalue = (int)(enemyATKvalue*(cellsManager.playerCriticalDamage/100f));
+            playerDamage = (int)(playerDamage*(cellsManager.playerCriticalDamage/100f));
             cellsManager.ShowCombatText(LocalizationManager.Localize("combat_text_crit"), transform.position + new Vector3(0f, 0.5f, 0f), new Color32(255, 24, 0, 255));
             attackParticles = 1;
             attackSound = 24;
@@ -166,33 +166,33 @@ public class CellContentEnemy : MonoBehaviour {
         // Sturdy and weak are applied after the crit, each truncated. 10 damage with sturdy 30
         // gives 7; with weak 50 that 7 becomes 10.
         if(isSturdy){
-            enemyATKvalue = (int)(enemyATKvalue*((100-sturdyValue)/100f));
+            playerDamage = (int)(playerDamage*((100-sturdyValue)/100f));
         }
         if(isWeak){
-            enemyATKvalue = enemyATKvalue + (int)(enemyATKvalue*(weakValue/100f));
+            playerDamage = playerDamage + (int)(playerDamage*(weakValue/100f));
         }
         // Only the first open miss-trap on the board counts, thanks to the break. Its penalty is
         // the miss chance in percent.
         bool trapIsActive = false;
-        int playerTrapValue = 0;
+        int missChance = 0;
         for (int i = 0; i < cellsManager.allCells.Length; i++){
             if(cellsManager.allCells[i].isOpen && cellsManager.allCells[i].cellContentType == Cell.contentType.Trap && cellsManager.allCells[i].cellContentTrap.GetComponent<CellContentTrap>().trapType == CellContentTrap.Type.attackEnemyMiss){
                 trapIsActive = true;
-                playerTrapValue = cellsManager.allCells[i].cellContentTrap.GetComponent<CellContentTrap>().trapPenaltyValue;
+                missChance = cellsManager.allCells[i].cellContentTrap.GetComponent<CellContentTrap>().trapPenaltyValue;
                 break;
             }
         }
         // Swift adds its chance to any trap penalty, so trap 20 plus swift 15 misses on a 1..100
         // roll up to 35.
         if(isSwift){
-            playerTrapValue = playerTrapValue + swiftChance;
+            missChance = missChance + swiftChance;
         }
 		// The two branches below are exclusive and cover every case. With no trap and no swift,
 		// every hit lands.
 		if(!trapIsActive && !isSwift){
-			DealDamageToEnemy(enemyATKvalue);
+			DealDamageToEnemy(playerDamage);
             if(isCounterblow){
-                cellsManager.DecrementPlayerHP((int)(enemyATKvalue*(counterblowValue/100f)));
+                cellsManager.DecrementPlayerHP((int)(playerDamage*(counterblowValue/100f)));
             }
             // Any landed blow wakes the enemy. A miss leaves it asleep.
             WakeUp();
@@ -201,34 +201,34 @@ public class CellContentEnemy : MonoBehaviour {
 			// The roll runs from 1 to 100, so a miss value of 0 never misses and 100 or more
 			// always misses.
 			int randomMissNum = UnityEngine.Random.Range(1, 101);
-			if(randomMissNum <= playerTrapValue){
+			if(randomMissNum <= missChance){
 				cellsManager.ShowCombatText(LocalizationManager.Localize("combat_text_miss"), transform.position, new Color32(251, 243, 217, 255));
 				attackSound = 25;
                 attackParticles = 26;
 			}
-			if(randomMissNum > playerTrapValue){
-				DealDamageToEnemy(enemyATKvalue);
+			if(randomMissNum > missChance){
+				DealDamageToEnemy(playerDamage);
                 if(isCounterblow){
-                    cellsManager.DecrementPlayerHP((int)(enemyATKvalue*(counterblowValue/100f)));
+                    cellsManager.DecrementPlayerHP((int)(playerDamage*(counterblowValue/100f)));
                 }
                 WakeUp();
             }
 		}
-		int playerEvadeLuckBonus = UnityEngine.Random.Range(0, 100);
+		int randomEvadeNum = UnityEngine.Random.Range(0, 100);
         if(isSlow){
-            playerEvadeLuckBonus = playerEvadeLuckBonus - slowChance;
+            randomEvadeNum = randomEvadeNum - slowChance;
         }
         // Evasion roll. Luck lowers the roll by a fifth of its value, so with evasion 10 and luck
         // 25 the player evades on any roll up to 15. An accurate enemy never gets evaded. A slow
         // enemy lowers the roll further, which also widens the evade window.
-        if(cellsManager.playerEvasion >= playerEvadeLuckBonus-(int)(gameManager.playerLuck*0.2) && !isAccurate){
+        if(cellsManager.playerEvasion >= randomEvadeNum-(int)(gameManager.playerLuck*0.2) && !isAccurate){
 			cellsManager.ShowCombatText(LocalizationManager.Localize("combat_text_evade"), new Vector3(-3.4f, 6.8f, 0f), new Color32(251, 243, 217, 255));
 		}
-        else if(cellsManager.playerEvasion < playerEvadeLuckBonus || isAccurate){
-			bool preventCombatMechanicsIsActive = false;
+        else if(cellsManager.playerEvasion < randomEvadeNum || isAccurate){
+			bool enemyAttackAssistIsActive = false;
 			for (int j = 0; j < cellsManager.allCells.Length; j++){
 				if(cellsManager.allCells[j].isOpen && cellsManager.allCells[j].cellContentType == Cell.contentType.Trap && cellsManager.allCells[j].cellContentTrap.GetComponent<CellContentTrap>().trapType == CellContentTrap.Type.enemyAttackAssist){
-					preventCombatMechanicsIsActive = true;
+					enemyAttackAssistIsActive = true;
 					break;
 				}
 			}
@@ -240,7 +240,7 @@ public class CellContentEnemy : MonoBehaviour {
             }
 			// The enemy only strikes back if it is awake. The enemy-attack-assist trap replaces
 			// this single strike with the all-enemies loop below.
-			if(!preventCombatMechanicsIsActive && !isSleeping){
+			if(!enemyAttackAssistIsActive && !isSleeping){
 				// Armor soaks a whole blow for 1 point regardless of ATK. An enemy with 0 ATK
 				// costs no armor. Useless armor makes the hit go straight to HP.
 				if(cellsManager.playerArmorCurrent > 0 && !uselessArmorIsActive){
@@ -285,7 +285,7 @@ public class CellContentEnemy : MonoBehaviour {
             }
 			// With the assist trap active, every open, awake enemy strikes, this one included. The
 			// trap loop above breaks on the first match.
-			if(preventCombatMechanicsIsActive){
+			if(enemyAttackAssistIsActive){
 				for (int j = 0; j < cellsManager.allCells.Length; j++){
 					if(cellsManager.allCells[j].isOpen && cellsManager.allCells[j].cellContentType == Cell.contentType.Enemy && !cellsManager.allCells[j].cellContentEnemy.GetComponent<CellContentEnemy>().isSleeping){
                         if(cellsManager.playerArmorCurrent > 0 && !uselessArmorIsActive){
@@ -582,13 +582,13 @@ public class CellContentEnemy : MonoBehaviour {
 		// 0..99 roll, so a chance of 30 revives on 31 of the 100 values. A revived enemy stays on
 		// the board with 1 HP.
 		if(enemyHP <= 0){
-			bool summaryAbilityIsActive = false;
-			int summaryValue = 0;
+			bool undeadAreaIsActive = false;
+			int undeadAreaChance = 0;
 			// If several undead area effects are open, the last one found sets the value.
 			for (int i = 0; i < cellsManager.allCells.Length; i++){
 				if(cellsManager.allCells[i].isOpen && cellsManager.allCells[i].cellContentType == Cell.contentType.AreaEffect && cellsManager.allCells[i].cellContentAreaEffect.GetComponent<CellContentAreaEffect>().areaType == CellContentAreaEffect.Type.Debuff && cellsManager.allCells[i].cellContentAreaEffect.GetComponent<CellContentAreaEffect>().areaSubtype == CellContentAreaEffect.Subtype.Undead){
-					summaryAbilityIsActive = true;
-					summaryValue = cellsManager.allCells[i].cellContentAreaEffect.GetComponent<CellContentAreaEffect>().effectValue;
+					undeadAreaIsActive = true;
+					undeadAreaChance = cellsManager.allCells[i].cellContentAreaEffect.GetComponent<CellContentAreaEffect>().effectValue;
 				}
 			}
             int randomChanceNum = UnityEngine.Random.Range(0, 100);
@@ -598,7 +598,7 @@ public class CellContentEnemy : MonoBehaviour {
                 cellsManager.soundManager.PlaySFX(53);
                 cellsManager.vfxManager.PlayOneShotVFX(transform.position, 25);
             }
-            else if(summaryAbilityIsActive && summaryValue >= randomChanceNum){
+            else if(undeadAreaIsActive && undeadAreaChance >= randomChanceNum){
                 enemyHP = 1;
                 cellsManager.ShowCombatText(LocalizationManager.Localize("combat_text_revive"), transform.position + new Vector3(0f, 0.5f, 0f), new Color32(251, 243, 217, 255));
                 cellsManager.soundManager.PlaySFX(53);
@@ -840,8 +840,8 @@ public class CellContentEnemy : MonoBehaviour {
         gameManager.IncrementExp(amount);
     }
 
-    public void UpdateSummaryInfo(int enemyEXP) {
-		cellsManager.summaryEXPGained = cellsManager.summaryEXPGained + enemyEXP;
+    public void UpdateSummaryInfo(int expAmount) {
+		cellsManager.summaryEXPGained = cellsManager.summaryEXPGained + expAmount;
 		cellsManager.summaryKills = cellsManager.summaryKills + 1;
 	}
 
