@@ -84,8 +84,8 @@ public class CellContentExit : MonoBehaviour
     /// </summary>
     public void PlayCardShakeAnimation()
     {
-        Sequence sequence1 = DOTween.Sequence();
-        sequence1.Append(transform.DOShakePosition(0.1f, 0.05f, 10, 90, false, true));
-        sequence1.Append(transform.DOLocalMove(new Vector3(0f, 0, 0), 1, false));
+        Sequence cardShakeAnimation = DOTween.Sequence();
+        cardShakeAnimation.Append(transform.DOShakePosition(0.1f, 0.05f, 10, 90, false, true));
+        cardShakeAnimation.Append(transform.DOLocalMove(new Vector3(0f, 0, 0), 1, false));
     }
 }

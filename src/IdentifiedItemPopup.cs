@@ -41,55 +41,55 @@ public class IdentifiedItemPopup : MonoBehaviour {
             textItemLoreDescription.text = LocalizationManager.Localize(item.itemDescription);
         }
 
-        string stringItemType = null;
+        string stringItemRarityAndType = null;
         // The rarity colours and localisation keys match those in UnidentifiedItemPopup, so a
         // chest and its identified item look alike.
         if (item.itemRarity == InventoryItem.Rarity.Common) {
             // textItemRarityAndType is written here before its null check further down, so this
             // field must be assigned.
             textItemRarityAndType.color = new Color32(127, 127, 127, 255);
-            stringItemType = LocalizationManager.Localize("inventory_rarity_1");
+            stringItemRarityAndType = LocalizationManager.Localize("inventory_rarity_1");
         }
         if (item.itemRarity == InventoryItem.Rarity.Uncommon) {
             textItemRarityAndType.color = new Color32(106, 137, 50, 255);
-            stringItemType = LocalizationManager.Localize("inventory_rarity_2");
+            stringItemRarityAndType = LocalizationManager.Localize("inventory_rarity_2");
         }
         if (item.itemRarity == InventoryItem.Rarity.Rare) {
             textItemRarityAndType.color = new Color32(54, 178, 255, 255);
-            stringItemType = LocalizationManager.Localize("inventory_rarity_3");
+            stringItemRarityAndType = LocalizationManager.Localize("inventory_rarity_3");
         }
         if (item.itemRarity == InventoryItem.Rarity.Epic) {
             textItemRarityAndType.color = new Color32(213, 100, 255, 255);
-            stringItemType = LocalizationManager.Localize("inventory_rarity_4");
+            stringItemRarityAndType = LocalizationManager.Localize("inventory_rarity_4");
         }
         if (item.itemRarity == InventoryItem.Rarity.Legendary) {
             textItemRarityAndType.color = new Color32(255, 153, 51, 255);
-            stringItemType = LocalizationManager.Localize("inventory_rarity_5");
+            stringItemRarityAndType = LocalizationManager.Localize("inventory_rarity_5");
         }
 
         // Only blade, bow and blunt weapons and the three armor weights add a subtype word; any
         // other subtype shows the rarity alone.
         if (textItemRarityAndType != null) {
             if (item.itemSubtype == InventoryItem.Subtype.Blunt) {
-                stringItemType = stringItemType + " " + LocalizationManager.Localize("inventory_weapon_type_1");
+                stringItemRarityAndType = stringItemRarityAndType + " " + LocalizationManager.Localize("inventory_weapon_type_1");
             }
             if (item.itemSubtype == InventoryItem.Subtype.Bow) {
-                stringItemType = stringItemType + " " + LocalizationManager.Localize("inventory_weapon_type_2");
+                stringItemRarityAndType = stringItemRarityAndType + " " + LocalizationManager.Localize("inventory_weapon_type_2");
             }
             if (item.itemSubtype == InventoryItem.Subtype.Sword) {
-                stringItemType = stringItemType + " " + LocalizationManager.Localize("inventory_weapon_type_3");
+                stringItemRarityAndType = stringItemRarityAndType + " " + LocalizationManager.Localize("inventory_weapon_type_3");
             }
             if (item.itemSubtype == InventoryItem.Subtype.Light) {
-                stringItemType = stringItemType + " " + LocalizationManager.Localize("inventory_armor_type_1");
+                stringItemRarityAndType = stringItemRarityAndType + " " + LocalizationManager.Localize("inventory_armor_type_1");
             }
             if (item.itemSubtype == InventoryItem.Subtype.Medium) {
-                stringItemType = stringItemType + " " + LocalizationManager.Localize("inventory_armor_type_2");
+                stringItemRarityAndType = stringItemRarityAndType + " " + LocalizationManager.Localize("inventory_armor_type_2");
             }
             if (item.itemSubtype == InventoryItem.Subtype.Heavy) {
-                stringItemType = stringItemType + " " + LocalizationManager.Localize("inventory_armor_type_3");
+                stringItemRarityAndType = stringItemRarityAndType + " " + LocalizationManager.Localize("inventory_armor_type_3");
             }
 
-            textItemRarityAndType.text = stringItemType;
+            textItemRarityAndType.text = stringItemRarityAndType;
             // Line breaks are stripped so rarity and type stay on a single line.
             textItemRarityAndType.text = textItemRarityAndType.text.Replace("\r", string.Empty).Replace("\n", string.Empty);
         }

@@ -96,34 +96,34 @@ public class InventoryItemDisplay : MonoBehaviour
         }
 
         // Rarity.
-        string stringText = null;
+        string stringItemRarityAndType = null;
 
         // The colour is set before the null check on textItemRarityAndType below, so this field
         // must always be assigned.
         if (item.itemRarity == InventoryItem.Rarity.Common)
         {
             textItemRarityAndType.color = new Color32((byte)127, (byte)127, (byte)127, 255);
-            stringText = Assets.SimpleLocalization.LocalizationManager.Localize("inventory_rarity_1");
+            stringItemRarityAndType = Assets.SimpleLocalization.LocalizationManager.Localize("inventory_rarity_1");
         }
         if (item.itemRarity == InventoryItem.Rarity.Uncommon)
         {
             textItemRarityAndType.color = new Color32((byte)106, (byte)137, (byte)50, 255);
-            stringText = Assets.SimpleLocalization.LocalizationManager.Localize("inventory_rarity_2");
+            stringItemRarityAndType = Assets.SimpleLocalization.LocalizationManager.Localize("inventory_rarity_2");
         }
         if (item.itemRarity == InventoryItem.Rarity.Rare)
         {
             textItemRarityAndType.color = new Color32((byte)54, (byte)178, (byte)255, 255);
-            stringText = Assets.SimpleLocalization.LocalizationManager.Localize("inventory_rarity_3");
+            stringItemRarityAndType = Assets.SimpleLocalization.LocalizationManager.Localize("inventory_rarity_3");
         }
         if (item.itemRarity == InventoryItem.Rarity.Epic)
         {
             textItemRarityAndType.color = new Color32((byte)213, (byte)100, (byte)255, 255);
-            stringText = Assets.SimpleLocalization.LocalizationManager.Localize("inventory_rarity_4");
+            stringItemRarityAndType = Assets.SimpleLocalization.LocalizationManager.Localize("inventory_rarity_4");
         }
         if (item.itemRarity == InventoryItem.Rarity.Legendary)
         {
             textItemRarityAndType.color = new Color32((byte)255, (byte)153, (byte)51, 255);
-            stringText = Assets.SimpleLocalization.LocalizationManager.Localize("inventory_rarity_5");
+            stringItemRarityAndType = Assets.SimpleLocalization.LocalizationManager.Localize("inventory_rarity_5");
         }
 
         // Type.
@@ -133,30 +133,30 @@ public class InventoryItemDisplay : MonoBehaviour
             // matches, the string starts with a space.
             if (item.itemSubtype == InventoryItem.Subtype.Blunt)
             {
-                stringText = stringText + " " + Assets.SimpleLocalization.LocalizationManager.Localize("inventory_weapon_type_1");
+                stringItemRarityAndType = stringItemRarityAndType + " " + Assets.SimpleLocalization.LocalizationManager.Localize("inventory_weapon_type_1");
             }
             if (item.itemSubtype == InventoryItem.Subtype.Bow)
             {
-                stringText = stringText + " " + Assets.SimpleLocalization.LocalizationManager.Localize("inventory_weapon_type_2");
+                stringItemRarityAndType = stringItemRarityAndType + " " + Assets.SimpleLocalization.LocalizationManager.Localize("inventory_weapon_type_2");
             }
             if (item.itemSubtype == InventoryItem.Subtype.Sword)
             {
-                stringText = stringText + " " + Assets.SimpleLocalization.LocalizationManager.Localize("inventory_weapon_type_3");
+                stringItemRarityAndType = stringItemRarityAndType + " " + Assets.SimpleLocalization.LocalizationManager.Localize("inventory_weapon_type_3");
             }
             if (item.itemSubtype == InventoryItem.Subtype.Light)
             {
-                stringText = stringText + " " + Assets.SimpleLocalization.LocalizationManager.Localize("inventory_armor_type_1");
+                stringItemRarityAndType = stringItemRarityAndType + " " + Assets.SimpleLocalization.LocalizationManager.Localize("inventory_armor_type_1");
             }
             if (item.itemSubtype == InventoryItem.Subtype.Medium)
             {
-                stringText = stringText + " " + Assets.SimpleLocalization.LocalizationManager.Localize("inventory_armor_type_2");
+                stringItemRarityAndType = stringItemRarityAndType + " " + Assets.SimpleLocalization.LocalizationManager.Localize("inventory_armor_type_2");
             }
             if (item.itemSubtype == InventoryItem.Subtype.Heavy)
             {
-                stringText = stringText + " " + Assets.SimpleLocalization.LocalizationManager.Localize("inventory_armor_type_3");
+                stringItemRarityAndType = stringItemRarityAndType + " " + Assets.SimpleLocalization.LocalizationManager.Localize("inventory_armor_type_3");
             }
 
-            textItemRarityAndType.text = stringText;
+            textItemRarityAndType.text = stringItemRarityAndType;
             // Removes enters and new lines.
             textItemRarityAndType.text = textItemRarityAndType.text.Replace("\r", string.Empty).Replace("\n", string.Empty);
         }
@@ -300,13 +300,13 @@ public class InventoryItemDisplay : MonoBehaviour
     /// </summary>
     public void FindItemId()
     {
-        GameObject tempGameObject = transform.parent.gameObject;
+        GameObject parentGameObject = transform.parent.gameObject;
 
-        if (tempGameObject.GetComponent<InventoryDisplay>() != null)
+        if (parentGameObject.GetComponent<InventoryDisplay>() != null)
         {
-            for (int i = 0; i < tempGameObject.GetComponent<InventoryDisplay>().itemDisplays.Count; i++)
+            for (int i = 0; i < parentGameObject.GetComponent<InventoryDisplay>().itemDisplays.Count; i++)
             {
-                if (this == tempGameObject.GetComponent<InventoryDisplay>().itemDisplays[i])
+                if (this == parentGameObject.GetComponent<InventoryDisplay>().itemDisplays[i])
                 {
                     itemId = i;
                 }
@@ -320,11 +320,11 @@ public class InventoryItemDisplay : MonoBehaviour
     /// </summary>
     public void UpdateItemIds()
     {
-        GameObject tempGameObject = transform.parent.gameObject;
+        GameObject parentGameObject = transform.parent.gameObject;
 
-        for (int i = 0; i < tempGameObject.GetComponent<InventoryDisplay>().itemDisplays.Count; i++)
+        for (int i = 0; i < parentGameObject.GetComponent<InventoryDisplay>().itemDisplays.Count; i++)
         {
-            tempGameObject.GetComponent<InventoryDisplay>().itemDisplays[i].GetComponent<InventoryItemDisplay>().FindItemId();
+            parentGameObject.GetComponent<InventoryDisplay>().itemDisplays[i].GetComponent<InventoryItemDisplay>().FindItemId();
         }
     }
 

@@ -64,23 +64,23 @@ public class InventoryItemInfoPopup : MonoBehaviour
         textPriceBoost.text = LocalizationManager.Localize("common_penalty_gold", sourceItemDisplay.item.priceBoost);
         // Each point of luck adds 0.2 to the chance and the sum is truncated, so 50 base with 7
         // luck gives 51.4, shown as 51.
-        string perK2 = ((int)(sourceItemDisplay.item.itemBoostChance + gameManager.playerLuck * 0.2)).ToString();
+        string boostChanceText = ((int)(sourceItemDisplay.item.itemBoostChance + gameManager.playerLuck * 0.2)).ToString();
         // Below 30 the chance is shown in red, 30 to 69 in yellow, and 70 or more in green.
         if ((int)(sourceItemDisplay.item.itemBoostChance + gameManager.playerLuck * 0.2) < 30)
         {
-            textChanceBoost.text = LocalizationManager.Localize("forge_boost_chance") + " <color=#ff1800>" + perK2 + "%</color>";
+            textChanceBoost.text = LocalizationManager.Localize("forge_boost_chance") + " <color=#ff1800>" + boostChanceText + "%</color>";
             // Localized strings may carry line breaks, which would split the label before the
             // colored percentage.
             textChanceBoost.text = textChanceBoost.text.Replace("\r", string.Empty).Replace("\n", string.Empty);
         }
         if ((int)(sourceItemDisplay.item.itemBoostChance + gameManager.playerLuck * 0.2) >= 30 && (int)(sourceItemDisplay.item.itemBoostChance + gameManager.playerLuck * 0.2) < 70)
         {
-            textChanceBoost.text = LocalizationManager.Localize("forge_boost_chance") + " <color=#ffd323>" + perK2 + "%</color>";
+            textChanceBoost.text = LocalizationManager.Localize("forge_boost_chance") + " <color=#ffd323>" + boostChanceText + "%</color>";
             textChanceBoost.text = textChanceBoost.text.Replace("\r", string.Empty).Replace("\n", string.Empty);
         }
         if ((int)(sourceItemDisplay.item.itemBoostChance + gameManager.playerLuck * 0.2) >= 70)
         {
-            textChanceBoost.text = LocalizationManager.Localize("forge_boost_chance") + " <color=#24ff00>" + perK2 + "%</color>";
+            textChanceBoost.text = LocalizationManager.Localize("forge_boost_chance") + " <color=#24ff00>" + boostChanceText + "%</color>";
             textChanceBoost.text = textChanceBoost.text.Replace("\r", string.Empty).Replace("\n", string.Empty);
         }
         // This check comes after the green branch and overwrites it, so any value above 100 is

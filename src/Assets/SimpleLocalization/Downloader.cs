@@ -46,7 +46,7 @@ namespace Assets.SimpleLocalization
             callback(www);
         }
 
-        private static string CleaunupText(string text)
+        private static string CleanupText(string text)
         {
             return text
                 .Replace("\n", " ")
