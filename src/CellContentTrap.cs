@@ -312,7 +312,7 @@ public class CellContentTrap : MonoBehaviour
     {
         if (cellsManager.gameManager.playerClassId == 5)
         {
-            cellsManager.RestorePlayerHP(trapPenaltyValue, 40, 000091, 0);
+            cellsManager.RestorePlayerHP(trapPenaltyValue, 40, 91, 0);
         }
         else
         {

@@ -455,8 +455,8 @@ public class ClassSkill : MonoBehaviour
         // Restores whichever resource is lower as a share of its maximum; equal shares heal HP.
         // For example 2/10 mana against 5/20 HP gives 0.2 < 0.25, so mana is restored. A zero
         // maximum would make these divisions give NaN or infinity.
-        float playerManaInPercent = (float)cellsManager.playerManaCurrent / (float)cellsManager.playerMana;
-        float playerHealthInPercent = (float)cellsManager.playerHPCurrent / (float)cellsManager.playerHP;
+        float playerManaInPercent = (float)cellsManager.playerManaCurrent / cellsManager.playerMana;
+        float playerHealthInPercent = (float)cellsManager.playerHPCurrent / cellsManager.playerHP;
 
         if (playerManaInPercent < playerHealthInPercent)
         {

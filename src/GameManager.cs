@@ -506,7 +506,7 @@ public class GameManager : MonoBehaviour
 		textTootlipHealth.text = playerHP.ToString();
 		textTootlipRecovery.text = playerHPRecovery.ToString();
 		textTootlipEvasion.text = playerEvasion.ToString() + "%";
-		textTootlipAttack.text = playerATKMin.ToString() + "-" + playerATKMax.ToString(); ;
+		textTootlipAttack.text = playerATKMin.ToString() + "-" + playerATKMax.ToString();
 		textTootlipCriticalChance.text = playerCriticalChance.ToString() + "%";
 		textTootlipCriticalDamage.text = playerCriticalDamage.ToString() + "%";
 		textTootlipMana.text = playerMana.ToString();
@@ -789,9 +789,9 @@ public class GameManager : MonoBehaviour
 	{
 		// Only screens at least 1.8 times taller than wide are adjusted. For example, at
 		// 2400×1080, a ratio of about 2.22, the size becomes about 12.
-		if ((float)Screen.height / (float)Screen.width >= 1.8f)
+		if ((float)Screen.height / Screen.width >= 1.8f)
 		{
-			mainCamera.orthographicSize = 5.4f * ((float)Screen.height / (float)Screen.width);
+			mainCamera.orthographicSize = 5.4f * ((float)Screen.height / Screen.width);
 			UIBottomBar.transform.localPosition = new Vector3(0, -50, 0);
 		}
 	}

@@ -102,27 +102,27 @@ public class InventoryItemDisplay : MonoBehaviour
         // must always be assigned.
         if (item.itemRarity == InventoryItem.Rarity.Common)
         {
-            textItemRarityAndType.color = new Color32((byte)127, (byte)127, (byte)127, 255);
+            textItemRarityAndType.color = new Color32(127, 127, 127, 255);
             stringItemRarityAndType = Assets.SimpleLocalization.LocalizationManager.Localize("inventory_rarity_1");
         }
         if (item.itemRarity == InventoryItem.Rarity.Uncommon)
         {
-            textItemRarityAndType.color = new Color32((byte)106, (byte)137, (byte)50, 255);
+            textItemRarityAndType.color = new Color32(106, 137, 50, 255);
             stringItemRarityAndType = Assets.SimpleLocalization.LocalizationManager.Localize("inventory_rarity_2");
         }
         if (item.itemRarity == InventoryItem.Rarity.Rare)
         {
-            textItemRarityAndType.color = new Color32((byte)54, (byte)178, (byte)255, 255);
+            textItemRarityAndType.color = new Color32(54, 178, 255, 255);
             stringItemRarityAndType = Assets.SimpleLocalization.LocalizationManager.Localize("inventory_rarity_3");
         }
         if (item.itemRarity == InventoryItem.Rarity.Epic)
         {
-            textItemRarityAndType.color = new Color32((byte)213, (byte)100, (byte)255, 255);
+            textItemRarityAndType.color = new Color32(213, 100, 255, 255);
             stringItemRarityAndType = Assets.SimpleLocalization.LocalizationManager.Localize("inventory_rarity_4");
         }
         if (item.itemRarity == InventoryItem.Rarity.Legendary)
         {
-            textItemRarityAndType.color = new Color32((byte)255, (byte)153, (byte)51, 255);
+            textItemRarityAndType.color = new Color32(255, 153, 51, 255);
             stringItemRarityAndType = Assets.SimpleLocalization.LocalizationManager.Localize("inventory_rarity_5");
         }
 
@@ -178,7 +178,7 @@ public class InventoryItemDisplay : MonoBehaviour
             // more stats do not stay visible.
             for (int l = 0; l < statsIcons.Length; l++)
             {
-                statsIcons[l].color = new Color32((byte)255, (byte)255, (byte)255, (byte)0);
+                statsIcons[l].color = new Color32(255, 255, 255, 0);
             }
 
             // Stats appear in this fixed order, with text lines and icon slots advancing together
@@ -186,7 +186,7 @@ public class InventoryItemDisplay : MonoBehaviour
             if (item.itemHP != 0)
             {
                 stringItemStats = Assets.SimpleLocalization.LocalizationManager.Localize("inventory_health", item.itemHP) + "\n";
-                statsIcons[i].color = new Color32((byte)255, (byte)255, (byte)255, (byte)255);
+                statsIcons[i].color = new Color32(255, 255, 255, 255);
                 statsIcons[i].sprite = statsIconsSprites[4];
                 i++;
             }
@@ -194,56 +194,56 @@ public class InventoryItemDisplay : MonoBehaviour
             if (item.itemATKMin != 0 && item.itemATKMax != 0)
             {
                 stringItemStats = stringItemStats + Assets.SimpleLocalization.LocalizationManager.Localize("inventory_attack", item.itemATKMin, item.itemATKMax) + "\n";
-                statsIcons[i].color = new Color32((byte)255, (byte)255, (byte)255, (byte)255);
+                statsIcons[i].color = new Color32(255, 255, 255, 255);
                 statsIcons[i].sprite = statsIconsSprites[0];
                 i++;
             }
             if (item.itemManaBonus != 0)
             {
                 stringItemStats = stringItemStats + Assets.SimpleLocalization.LocalizationManager.Localize("inventory_mana", item.itemManaBonus) + "\n";
-                statsIcons[i].color = new Color32((byte)255, (byte)255, (byte)255, (byte)255);
+                statsIcons[i].color = new Color32(255, 255, 255, 255);
                 statsIcons[i].sprite = statsIconsSprites[6];
                 i++;
             }
             if (item.itemHPRecovery != 0)
             {
                 stringItemStats = stringItemStats + Assets.SimpleLocalization.LocalizationManager.Localize("inventory_recovery", item.itemHPRecovery) + "\n";
-                statsIcons[i].color = new Color32((byte)255, (byte)255, (byte)255, (byte)255);
+                statsIcons[i].color = new Color32(255, 255, 255, 255);
                 statsIcons[i].sprite = statsIconsSprites[7];
                 i++;
             }
             if (item.itemEvasion != 0)
             {
                 stringItemStats = stringItemStats + Assets.SimpleLocalization.LocalizationManager.Localize("inventory_evasion", item.itemEvasion) + "\n";
-                statsIcons[i].color = new Color32((byte)255, (byte)255, (byte)255, (byte)255);
+                statsIcons[i].color = new Color32(255, 255, 255, 255);
                 statsIcons[i].sprite = statsIconsSprites[3];
                 i++;
             }
             if (item.itemCriticalChance != 0)
             {
                 stringItemStats = stringItemStats + Assets.SimpleLocalization.LocalizationManager.Localize("inventory_criticalchance", item.itemCriticalChance) + "\n";
-                statsIcons[i].color = new Color32((byte)255, (byte)255, (byte)255, (byte)255);
+                statsIcons[i].color = new Color32(255, 255, 255, 255);
                 statsIcons[i].sprite = statsIconsSprites[1];
                 i++;
             }
             if (item.itemCriticalDamage != 0)
             {
                 stringItemStats = stringItemStats + Assets.SimpleLocalization.LocalizationManager.Localize("inventory_criticaldamage", item.itemCriticalDamage) + "\n";
-                statsIcons[i].color = new Color32((byte)255, (byte)255, (byte)255, (byte)255);
+                statsIcons[i].color = new Color32(255, 255, 255, 255);
                 statsIcons[i].sprite = statsIconsSprites[2];
                 i++;
             }
             if (item.itemSpellpowerBonus != 0)
             {
                 stringItemStats = stringItemStats + Assets.SimpleLocalization.LocalizationManager.Localize("inventory_spellpower", item.itemSpellpowerBonus) + "\n";
-                statsIcons[i].color = new Color32((byte)255, (byte)255, (byte)255, (byte)255);
+                statsIcons[i].color = new Color32(255, 255, 255, 255);
                 statsIcons[i].sprite = statsIconsSprites[8];
                 i++;
             }
             if (item.itemLuckBonus != 0)
             {
                 stringItemStats = stringItemStats + Assets.SimpleLocalization.LocalizationManager.Localize("inventory_luck", item.itemLuckBonus) + "\n";
-                statsIcons[i].color = new Color32((byte)255, (byte)255, (byte)255, (byte)255);
+                statsIcons[i].color = new Color32(255, 255, 255, 255);
                 statsIcons[i].sprite = statsIconsSprites[5];
                 i++;
             }
@@ -278,9 +278,9 @@ public class InventoryItemDisplay : MonoBehaviour
                     {
                         textItemMagic.text = (Assets.SimpleLocalization.LocalizationManager.Localize(transform.parent.gameObject.GetComponent<InventoryDisplay>().gameManager.GetComponent<InventoryItemSkillDatabase>().allSkills[i].skillName));
 
-                        textItemMagic.color = new Color32((byte)54, (byte)178, (byte)255, (byte)255);
+                        textItemMagic.color = new Color32(54, 178, 255, 255);
                         itemSkillSprite.sprite = transform.parent.gameObject.GetComponent<InventoryDisplay>().gameManager.GetComponent<InventoryItemSkillDatabase>().allSkills[i].skillIconSprite;
-                        itemSkillSprite.color = new Color32((byte)255, (byte)255, (byte)255, (byte)255);
+                        itemSkillSprite.color = new Color32(255, 255, 255, 255);
                     }
                 }
             }
@@ -289,8 +289,8 @@ public class InventoryItemDisplay : MonoBehaviour
             {
                 textItemMagic.text = Assets.SimpleLocalization.LocalizationManager.Localize("identify_item_nomagic");
                 itemSkillSprite.sprite = null;
-                textItemMagic.color = new Color32((byte)127, (byte)127, (byte)127, (byte)255);
-                itemSkillSprite.color = new Color32((byte)255, (byte)255, (byte)255, (byte)0);
+                textItemMagic.color = new Color32(127, 127, 127, 255);
+                itemSkillSprite.color = new Color32(255, 255, 255, 0);
             }
         }
     }

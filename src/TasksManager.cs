@@ -187,7 +187,7 @@ public class TasksManager : MonoBehaviour
         }
 
         // Example: 3 claimed out of 12 gives 25.
-        totalTasksProgress = ((float)totalTasksComplete / (float)tasksProgress.Length) * 100;
+        totalTasksProgress = ((float)totalTasksComplete / tasksProgress.Length) * 100;
 
         textTotalTasksProgress.text = Assets.SimpleLocalization.LocalizationManager.Localize("operations_progress", Math.Round(totalTasksProgress, 0).ToString());
         totalTasksProgressSlider.minValue = 0f;

@@ -22,8 +22,7 @@ public class TasksScrollToReadyTask : MonoBehaviour
             if (tasksManager.tasksProgress[i] == tasksManager.allTaskScriptableObjects[i].taskGoalValue)
             {
                 // 1 is the top of the list. Example: with 5 tasks, task 2 gives 1 - 2/4 = 0.5.
-                float value = 1 - ((float)i / (float)(tasksManager.tasksProgress.Length - 1));
-                ScrollToPosition(value);
+                ScrollToPosition(1 - ((float)i / (tasksManager.tasksProgress.Length - 1)));
                 // Only the first ready task is used.
                 break;
             }

@@ -77,7 +77,7 @@ public class UnidentifiedItemPopup : MonoBehaviour {
         if (sourceChestDisplay.chest.unlockPrice > gameManager.gems) {
             buttonIdentify.interactable = false;
             textButtonIdentify.color = new Color32(127, 127, 127, 255);
-            textChestIdentifyPrice.color = new Color32(255, 24, 0, 255); ;
+            textChestIdentifyPrice.color = new Color32(255, 24, 0, 255);
         } else {
             buttonIdentify.interactable = true;
             textButtonIdentify.color = new Color32(254, 254, 254, 255);
