@@ -237,17 +237,18 @@ public class InventoryItemSkill : MonoBehaviour
                 skillCooldownCurrent = skillCooldown * cellsManager.allCells[i].cellContentAreaEffect.GetComponent<CellContentAreaEffect>().effectValue;
             }
         }
-        // An open SpellHandUse summon puts every other ready card on cooldown too. Only cards at 0
-        // are touched, so cards already cooling keep their remaining turns. The nested
-        // ActivateCooldown calls also re-run this loop on their own hands and count task progress
-        // for each card.
+        // An open SpellHandUse summon puts every other ready card that holds a spell on cooldown
+        // too. Only cards at 0 are touched, so cards already cooling keep their remaining turns.
+        // An empty slot is passed over: its cooldown stays 0, so it would be sent here again
+        // without end. The nested ActivateCooldown calls also re-run this loop on their own hands
+        // and count task progress for each card.
         for (int i = 0; i < cellsManager.allCells.Length; i++)
         {
             if (cellsManager.allCells[i].isOpen && cellsManager.allCells[i].cellContentType == Cell.contentType.AreaEffect && cellsManager.allCells[i].cellContentAreaEffect.GetComponent<CellContentAreaEffect>().areaType == CellContentAreaEffect.Type.Debuff && cellsManager.allCells[i].cellContentAreaEffect.GetComponent<CellContentAreaEffect>().areaSubtype == CellContentAreaEffect.Subtype.SpellHandUse)
             {
                 for (int k = 0; k < otherSkillCards.Length; k++)
                 {
-                    if (otherSkillCards[k].skillCooldownCurrent == 0)
+                    if (otherSkillCards[k].referenceSkill != null && otherSkillCards[k].skillCooldownCurrent == 0)
                     {
                         otherSkillCards[k].ActivateCooldown();
                     }
@@ -260,8 +261,8 @@ public class InventoryItemSkill : MonoBehaviour
         textCardStatus.text = string.Empty;
         GetComponent<BoxCollider2D>().enabled = false;
         VFXSelected.Stop();
-        // Tasks 23, 24 and 25 are advanced by one per card that enters cooldown, including cards
-        // forced onto cooldown by SpellHandUse.
+        // Tasks 23, 24 and 25 are advanced by one per card that enters cooldown, including spell
+        // cards forced onto cooldown by SpellHandUse.
         cellsManager.tasksManager.IncrementTaskProgress(23, 1);
         cellsManager.tasksManager.IncrementTaskProgress(24, 1);
         cellsManager.tasksManager.IncrementTaskProgress(25, 1);

@@ -519,6 +519,17 @@ public class AdventureTests : SceneTest
 		Assert.Equal(0, cm.summaryEXPGained);
 		Leave();
 
+		// Echo: a cast puts the hand on cooldown, but the empty slots hold no spell to cool.
+		FloorCard("area_debuff_spell_hand");
+		Wear(0, 9);
+		StartRun(1);
+		InventoryItemSkill spell = cm.allSkillCards[0];
+		Engine.Click(spell.gameObject);
+		Assert.Equal(spell.skillCooldown, spell.skillCooldownCurrent);
+		Assert.False(cm.allSkillCards[1].cardSkillCooldownSprite.enabled);
+		Assert.False(cm.allSkillCards[2].cardSkillCooldownSprite.enabled);
+		Leave();
+
 		// Counter: the card counts the moves down, then strikes once.
 		CellContentAreaEffectScriptableObject counter = Area("area_counter_lose_health");
 		Adventure(1).contentAreaEffects = new CellContentAreaEffectScriptableObject[] { counter };
